@@ -1,0 +1,126 @@
+using UnityEngine;
+
+/// <summary>
+/// Animates MovingRobot along Path leg by leg: it first turns by the leg's angle, then drives the
+/// leg's distance, each split into the same number of equal steps.
+/// </summary>
+public class FollowLine : MonoBehaviour
+{
+    public PathCurve Path;
+    public GameObject Robot;
+    public GameObject MovingRobot;
+
+    /// <summary>
+    /// Starts at 1 because index 0 of Path.Angles and Path.Distances is always 0 and holds no leg.
+    /// </summary>
+    private int step = 1;
+    public float increments;
+
+    public bool Generate = false;
+
+
+    private float DisTrav,AngleAt;
+
+    public bool StartRun = false;
+
+    public Vector3 BotSize;
+
+
+
+    public GameObject HitError;
+
+    public BoxHiter Hit;
+    // Update is called once per frame
+
+    void Update()
+    {
+
+
+        Hit.transform.localScale = BotSize;
+        if (StartRun == true)
+        {
+            if (step < Path.Waypoints.Length)
+            {
+                // Exact float equality: a leg only finishes if repeated additions of
+                // Distances[step]/increments land exactly on the total, so increments must suit
+                // the distance or the robot never stops driving.
+                if (DisTrav == Path.Distances[step])
+                {
+                    DisTrav = 0;
+                    AngleAt = 0;
+                    step += 1;
+                }
+                else
+                {
+                    // Same exact comparison as the distance check; for a zero angle it passes at
+                    // once and the turn is skipped.
+                    if (AngleAt != Path.Angles[step])
+                    {
+                        MovingRobot.transform.Rotate(0, 0, Path.Angles[step] / increments);
+                        AngleAt += Path.Angles[step] / increments;
+                    }
+                    else
+                    {
+                        MovingRobot.transform.position += MovingRobot.transform.right * (Path.Distances[step] / increments);
+
+
+                       
+
+
+
+                        DisTrav += Path.Distances[step] / increments;
+                    }
+
+                }
+
+            }
+            else
+            {
+                // Past the last waypoint the run loops back to the origin and starts again.
+                step = 1;
+                AngleAt = 0;
+                DisTrav = 0;
+                MovingRobot.transform.position = new Vector3(0, 0, 0);
+                MovingRobot.transform.eulerAngles = new Vector3(0, 0, 0);
+            }
+
+        }
+        else
+        {
+            step = 1;
+            AngleAt = 0;
+            DisTrav = 0;
+            MovingRobot.transform.position = new Vector3(0, 0, 0);
+            MovingRobot.transform.eulerAngles = new Vector3(0, 0, 0);
+
+        }
+
+    }
+    void OnDrawGizmos()
+    {
+        if (Generate == true)
+        {
+
+
+            GameObject Parent = gameObject;
+
+
+            // Each ghost robot is parented to the previous one, so its rotation adds onto all
+            // earlier turns, matching the robot's cumulative heading.
+            for (int i = 1; i < Path.Waypoints.Length; i++)
+            {
+
+                GameObject User = Instantiate(Robot, Path.Waypoints[i-1], Quaternion.identity);
+                User.transform.parent = Parent.transform;
+                User.transform.rotation = Parent.transform.rotation;
+                   
+                User.transform.Rotate(new Vector3(0, 0, Path.Angles[i]));
+
+                Parent = User;
+
+            }
+            // Cleared so the ghosts are spawned once per toggle rather than on every gizmo redraw.
+            Generate = false;
+        }
+    }
+}
