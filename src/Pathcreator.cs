@@ -131,7 +131,7 @@ public class PathCreator : AutoPart
                 ((PathCreator) ParentEditor.Parts[Index + 1]).path.MovePoint(1,Poss);
             }
             
-            else if (ParentEditor.Parts[Index+1].Type == AutoType.Act)
+            else if (ParentEditor.Parts[Index+1].Type == AutoType.Line)
             {
                 var o = 1f;
                 Poss -= LineDant * o + new Vector2(transform.position.x, transform.position.y);
@@ -206,7 +206,7 @@ public class PathCreator : AutoPart
         Vector3 mousePos;
         if (Index != 0)
         {
-            if (ParentEditor.Parts[Index - 1].Type == AutoType.Act)
+            if (ParentEditor.Parts[Index - 1].Type == AutoType.Line)
             {
                 PathCurve pathc = (PathCurve) ParentEditor.Parts[Index - 1];
                 ParentEditor.LastActl.text = "Last Act: " + pathc.Waypoints[pathc.Waypoints.Length - 1].z;
