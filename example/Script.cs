@@ -34,6 +34,8 @@ public static class Script
     public static void Execute(string line)
     {
         int hash = line.IndexOf('#');
+        // A '#' inside a word is NAME#K, not a comment.
+        while (hash > 0 && !char.IsWhiteSpace(line[hash - 1])) hash = line.IndexOf('#', hash + 1);
         string text = (hash >= 0 && !line.TrimStart().StartsWith("type ") ? line.Substring(0, hash) : line).Trim();
         if (text.Length == 0) return;
         string[] w = text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);

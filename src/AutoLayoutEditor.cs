@@ -80,41 +80,46 @@ public class AutoLayoutEditor : MonoBehaviour
         AutoFF.SetActive(true);
         ActiveMenu = 0;
         ActivePart = 0;
-        // Types must hold at least one entry, since index 0 is read before any count check.
-        if (Types[0] == 0)
+        // Built only while no parts are under this object, so re-enabling it after
+        // ConfigBotEditor.SwapLayout keeps the route as it was.
+        if (transform.childCount == 0)
         {
-            AutoPart tempClone = Instantiate(LinePath,transform.position,Quaternion.identity).GetComponent<PathCurve>();
-            tempClone.ParentEditor = this;
-            Parts.Add(tempClone);
-        }
-        else if (Types[0] == 1)
-        {
-            AutoPart tempClone = Instantiate(CurvePath,transform.position,Quaternion.identity).GetComponent<PathCreator>();
-            tempClone.ParentEditor = this;
-            Parts.Add(tempClone);
-        }
-
-        // Starts at 1 because each later part is spawned at the EndPoint of the part before it.
-        for (int i = 1; i < Types.Count; i++)
-        {
-            if (Types[i] == 0)
+            // Types must hold at least one entry, since index 0 is read before any count check.
+            if (Types[0] == 0)
             {
-                AutoPart tempClone =  Instantiate(LinePath,Parts[i-1].EndPoint,Quaternion.identity).GetComponent<PathCurve>();
+                AutoPart tempClone = Instantiate(LinePath,transform.position,Quaternion.identity).GetComponent<PathCurve>();
                 tempClone.ParentEditor = this;
                 Parts.Add(tempClone);
             }
-            else if (Types[i] == 1)
+            else if (Types[0] == 1)
             {
-                AutoPart tempClone =  Instantiate(CurvePath,Parts[i-1].EndPoint,Quaternion.identity).GetComponent<PathCreator>();
+                AutoPart tempClone = Instantiate(CurvePath,transform.position,Quaternion.identity).GetComponent<PathCreator>();
                 tempClone.ParentEditor = this;
                 Parts.Add(tempClone);
             }
-            Lasttype.Add(Types[i]);
-        }
 
-        // Runs after the chain from Types is built; when a save path is stored it destroys those
-        // parts and rebuilds from the file.
-        LoadLast();
+            // Starts at 1 because each later part is spawned at the EndPoint of the part before it.
+            for (int i = 1; i < Types.Count; i++)
+            {
+                if (Types[i] == 0)
+                {
+                    AutoPart tempClone =  Instantiate(LinePath,Parts[i-1].EndPoint,Quaternion.identity).GetComponent<PathCurve>();
+                    tempClone.ParentEditor = this;
+                    Parts.Add(tempClone);
+                }
+                else if (Types[i] == 1)
+                {
+                    AutoPart tempClone =  Instantiate(CurvePath,Parts[i-1].EndPoint,Quaternion.identity).GetComponent<PathCreator>();
+                    tempClone.ParentEditor = this;
+                    Parts.Add(tempClone);
+                }
+                Lasttype.Add(Types[i]);
+            }
+
+            // Runs after the chain from Types is built; when a save path is stored it destroys those
+            // parts and rebuilds from the file.
+            LoadLast();
+        }
         UpdateCam();
         UpdatePos();
         SetActivePath(Mathf.Abs(ActivePart));
@@ -229,6 +234,7 @@ public class AutoLayoutEditor : MonoBehaviour
         // Only the active curve gets the new spacing; zero or negative values are ignored.
         if (float.TryParse(InputTXT.text, out float test)&& float.Parse(InputTXT.text)>0)
         {
+            PlayerPrefs.SetFloat("BotSpacing", float.Parse(InputTXT.text));
             for (int i = 0; i < Parts.Count; i++)
             {
                 if (Parts[i].Type == AutoPart.AutoType.Curve && Parts[i].IsActive)
@@ -274,11 +280,11 @@ public class AutoLayoutEditor : MonoBehaviour
             string FTPAdress = "ftp://" + Address.text + "/";
             string Name = "";
             string Path = PlayerPrefs.GetString("OutPath");
-            // Walks back from the end to the last backslash so Name is just the file name; with no
-            // backslash the whole path is used.
+            // Walks back from the end to the last backslash or slash so Name is just the file name;
+            // with neither the whole path is used.
             for (int i = Path.Length-1; i >-1; i--)
             {
-                if (Path.ToCharArray()[i]=='\\')
+                if (Path.ToCharArray()[i]=='\\' || Path.ToCharArray()[i]=='/')
                 {
                     break;
                 }
@@ -535,7 +541,7 @@ public class AutoLayoutEditor : MonoBehaviour
         {
             // The first part is pinned to the editor's position; the inner loop then chains every
             // later part to its predecessor's EndPoint.
-            Parts[0].transform.position = transform.position;Parts[0].ParentEditor = this;
+            Parts[0].transform.position = transform.position;Parts[0].ParentEditor = this;Parts[0].Index = 0;
             Parts[i].transform.parent = transform;
             for (int j = 1; j < Parts.Count; j++)
             {
@@ -597,7 +603,8 @@ public class AutoLayoutEditor : MonoBehaviour
 
     void LoadLast()
     {
-        if (PlayerPrefs.HasKey("SavePath"))
+        // As in Save, the empty path left by ClearSaveSetts counts as no stored path.
+        if (PlayerPrefs.GetString("SavePath").Length>1)
         {
             Types.Clear();
             string[] Lines = File.ReadAllLines(PlayerPrefs.GetString("SavePath"));
@@ -721,6 +728,7 @@ public class AutoLayoutEditor : MonoBehaviour
 
 
         SetActivePath(0);
+        UpdateUI();
 
     }
 

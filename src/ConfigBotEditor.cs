@@ -87,8 +87,7 @@ public class ConfigBotEditor : MonoBehaviour
         settings.IgnoreComments = true;
         settings.IgnoreProcessingInstructions = true;
 
-        // The prefix turns a plain file path into a URI for XmlReader.Create.
-        XmlReader reader = XmlReader.Create("file:///" + Path, settings);
+        XmlReader reader = XmlReader.Create(Path, settings);
 
         XmlDocument XmlDoc = new XmlDocument();
         XmlDoc.Load(reader);

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Animates MovingRobot along Path leg by leg: it first turns by the leg's angle, then drives the
-/// leg's distance, each split into the same number of equal steps.
+/// Animates MovingRobot along Path leg by leg: it first turns by the angle at the leg's start, then
+/// drives the leg's distance, each split into the same number of equal steps.
 /// </summary>
 public class FollowLine : MonoBehaviour
 {
@@ -11,7 +11,8 @@ public class FollowLine : MonoBehaviour
     public GameObject MovingRobot;
 
     /// <summary>
-    /// Starts at 1 because index 0 of Path.Angles and Path.Distances is always 0 and holds no leg.
+    /// Starts at 1 because index 0 of Path.Distances is always 0 and holds no leg; leg step starts
+    /// with the turn at waypoint step - 1, Path.Angles[step - 1] (clockwise-positive).
     /// </summary>
     private int step = 1;
     public float increments;
@@ -54,10 +55,10 @@ public class FollowLine : MonoBehaviour
                 {
                     // Same exact comparison as the distance check; for a zero angle it passes at
                     // once and the turn is skipped.
-                    if (AngleAt != Path.Angles[step])
+                    if (AngleAt != Path.Angles[step - 1])
                     {
-                        MovingRobot.transform.Rotate(0, 0, Path.Angles[step] / increments);
-                        AngleAt += Path.Angles[step] / increments;
+                        MovingRobot.transform.Rotate(0, 0, Path.Angles[step - 1] / increments);
+                        AngleAt += Path.Angles[step - 1] / increments;
                     }
                     else
                     {
@@ -110,11 +111,12 @@ public class FollowLine : MonoBehaviour
             for (int i = 1; i < Path.Waypoints.Length; i++)
             {
 
+                // A waypoint's z is its action index, not a height: the ghost stands at its x, y.
                 GameObject User = Instantiate(Robot, Path.Waypoints[i-1], Quaternion.identity);
                 User.transform.parent = Parent.transform;
                 User.transform.rotation = Parent.transform.rotation;
                    
-                User.transform.Rotate(new Vector3(0, 0, Path.Angles[i]));
+                User.transform.Rotate(new Vector3(0, 0, -Path.Angles[i - 1]));
 
                 Parent = User;
 

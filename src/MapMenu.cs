@@ -57,6 +57,7 @@ public class MapMenu : MonoBehaviour
 		{
 
 			TXTPath = FileBrowser.Result;
+
 		}
 		else
 		{
@@ -160,9 +161,12 @@ public class MapMenu : MonoBehaviour
 
 
 
-			// Written in the same order ReadTXTFile expects, with Path.OutPutPath supplying the
-			// count and point lines.
-			System.IO.File.WriteAllText(TXTPath, Path.OutPutPath + StartPos.x + "\n" + StartPos.y + "\n" + Robot.BotSize.x + "\n" + Robot.BotSize.y + "\n" + Robot.BotSize.z + "\n");
+			// Written in the same order ReadTXTFile expects: the count, four lines a waypoint, then
+			// start position and bot size.
+			string Data = Path.Waypoints.Length + "\n";
+			for (int i = 0; i < Path.Waypoints.Length; i++)
+				Data += Path.Waypoints[i].x + "\n" + Path.Waypoints[i].y + "\n" + Path.Waypoints[i].z + "\n" + Path.Waypoints[i].w + "\n";
+			System.IO.File.WriteAllText(TXTPath, Data + StartPos.x + "\n" + StartPos.y + "\n" + Robot.BotSize.x + "\n" + Robot.BotSize.y + "\n" + Robot.BotSize.z + "\n");
 
 
 		}

@@ -314,7 +314,7 @@ public class PaintLine : MonoBehaviour
             {
                 // Move points starting at index to the point front of them
                 for (int i = ClosestPoint; i < Line.positionCount - 1; i++)
-                    Line.SetPosition(i, XYPos(i + 1));
+                    Line.SetPosition(i, Line.GetPosition(i + 1));
 
                 // Remove last index
                 Line.positionCount -= 1;
@@ -1357,7 +1357,7 @@ public class PaintLine : MonoBehaviour
         List<Vector3> SimLines = LineSmoother.SmoothLine(LinePoints, 0.15f).ToList();
         // Actions are reattached here starting from a threshold of 0.1, against 0.5 in
         // SimplifyLine.
-        Line.positionCount = SimLines.Count;
+        Line.positionCount = SimLines.Count + RequiredPoints.Count;
         
         // Check Direction
         if (Vector3.Distance(SimLines[SimLines.Count - 1], LinePoints[0]) < Vector3.Distance(SimLines[0], LinePoints[0]))

@@ -496,6 +496,9 @@ public class PathCurve : AutoPart
 
 
         Marker2.GetComponent<PowerStatus>().PowerLevel = (int)Waypoints[0].w;
+        // Markers are respawned every frame, so PowerStatus shows the level now: its own Update
+        // would only run on the frame its marker is replaced.
+        Marker2.GetComponent<PowerStatus>().Update();
 
 
         // Uses MidPoints from the previous call, since they are rebuilt further down; the point
@@ -526,6 +529,7 @@ public class PathCurve : AutoPart
             GameObject User = Instantiate(Marker[((int)TempPos[i].z) < Marker.Length ? ((int)TempPos[i].z) : 0], Temp[i],Quaternion.LookRotation( (i > 2) ? ((Temp[i].x == Temp[LastVal].x || Temp[i].y == Temp[LastVal].y) ? ((Temp[i-1] - Temp[LastVal - 1])) :  (Temp[i] - Temp[LastVal])) : (Temp[i] - Temp[LastVal])  , -Vector3.forward));
 
             User.GetComponent<PowerStatus>().PowerLevel = (int)Waypoints[i].w;
+            User.GetComponent<PowerStatus>().Update();
 
             SpawnedMarkers.Add(User);
          

@@ -218,8 +218,8 @@ public class PathCreator : AutoPart
         }
 
         mousePos = camera.ScreenToWorldPoint(Input.mousePosition);
-        // MousePos includes the transform offset and drives dragging; mousePos stays unshifted and
-        // drives adding, deleting and segment selection.
+        // MousePos includes the transform offset and drives dragging and deleting; mousePos stays
+        // unshifted and drives adding and segment selection.
         MousePos = new Vector3(camera.ScreenToWorldPoint(Input.mousePosition).x, camera.ScreenToWorldPoint(Input.mousePosition).y, 0) + transform.position;
         mousePos = new Vector3(mousePos.x, mousePos.y, 0);
         // Add new segment with shift-leftclick
@@ -245,7 +245,7 @@ public class PathCreator : AutoPart
             int closestAnchorIndex = -1;
             for (int i = 0; i < path.NumPoints; i+=3)
             {
-                float dist = Vector2.Distance(mousePos, path[i]);
+                float dist = Vector2.Distance(MousePos, path[i]);
                 if (dist < minDistToAnchor)
                 {
                     minDistToAnchor = dist;

@@ -11,15 +11,15 @@ public class PowerStatus : MonoBehaviour
 
 
 
-	// Update is called once per frame
-	void Update()
+	// Update is called once per frame, and by PathCurve on each marker it spawns
+	public void Update()
     {
 
 
 
 		// Levels at or above the sprite count show the last sprite; a negative level is not
 		// guarded.
-		Display.sprite = PowerLevel >= States.Length ? States[States.Length - 1] : States[PowerLevel];
+		if (Container.name == "x") Display.sprite = PowerLevel >= States.Length ? States[States.Length - 1] : States[PowerLevel];
 		// Abs of z keeps the look direction from flipping to face away when the camera turns
 		// round.
 		Vector3 CameraDirection = new Vector3(Camera.main.transform.right.x, Camera.main.transform.right.y, Mathf.Abs(Camera.main.transform.right.z));

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's camera and plain physics: Camera (screen 800 x 600 px, (0,0) bottom
 // left), Ray, box and sphere colliders taken from the transform, Rigidbody (mass 1, drag 0,
-// angularDrag 0.05, no gravity, ForceMode.Force) integrated after FixedUpdate, triggers, Raycast.
+// angularDrag 0.05, maxAngularVelocity 7, no gravity, ForceMode.Force) integrated after FixedUpdate,
+// triggers, Raycast.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,6 +57,7 @@ namespace UnityEngine
         public float mass = 1, drag = 0, angularDrag = 0.05f;
         public Vector3 velocity, angularVelocity;
         Vector3 force, torque;
+        const float MaxAngularVelocity = 7; // Unity's default maxAngularVelocity, rad/s
 
         public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force) => force += f;
         public void AddTorque(Vector3 t, ForceMode mode = ForceMode.Force) => torque += t;
@@ -76,6 +78,7 @@ namespace UnityEngine
             Vector3 local = Quaternion.Inverse(q) * torque, inertia = Inertia();
             angularVelocity += q * new Vector3(local.x / inertia.x, local.y / inertia.y, local.z / inertia.z) * dt;
             angularVelocity *= Math.Max(0, 1 - angularDrag * dt);
+            if (angularVelocity.magnitude > MaxAngularVelocity) angularVelocity = angularVelocity.normalized * MaxAngularVelocity;
             force = torque = Vector3.zero;
             transform.position += velocity * dt;
             float w = angularVelocity.magnitude;
