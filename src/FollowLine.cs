@@ -57,7 +57,7 @@ public class FollowLine : MonoBehaviour
                     // once and the turn is skipped.
                     if (AngleAt != Path.Angles[step - 1])
                     {
-                        MovingRobot.transform.Rotate(0, 0, Path.Angles[step - 1] / increments);
+                        MovingRobot.transform.Rotate(0, 0, -Path.Angles[step - 1] / increments);
                         AngleAt += Path.Angles[step - 1] / increments;
                     }
                     else
@@ -112,7 +112,7 @@ public class FollowLine : MonoBehaviour
             {
 
                 // A waypoint's z is its action index, not a height: the ghost stands at its x, y.
-                GameObject User = Instantiate(Robot, Path.Waypoints[i-1], Quaternion.identity);
+                GameObject User = Instantiate(Robot, (Vector2)Path.Waypoints[i-1], Quaternion.identity);
                 User.transform.parent = Parent.transform;
                 User.transform.rotation = Parent.transform.rotation;
                    

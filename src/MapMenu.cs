@@ -57,7 +57,7 @@ public class MapMenu : MonoBehaviour
 		{
 
 			TXTPath = FileBrowser.Result;
-
+			Path.Waypoints = ReadTXTFile();
 		}
 		else
 		{
@@ -148,6 +148,7 @@ public class MapMenu : MonoBehaviour
 		}
 		// Save still runs when the dialog is cancelled, writing to the previous TXTPath.
 		Save();
+		Time.timeScale = 1;
 	}
     public void Save()
 	{

@@ -215,6 +215,7 @@ public class PaintLine : MonoBehaviour
         // Update Inds by removing old ones
         for (int i = 0; i < Inds.Count; i++)
             Destroy(Inds[i]);
+        Inds.Clear();
         
         // Create new Inds Based on Location
         for (int i = 0; i < Line.positionCount; i++)

@@ -19,7 +19,7 @@ public class PowerStatus : MonoBehaviour
 
 		// Levels at or above the sprite count show the last sprite; a negative level is not
 		// guarded.
-		if (Container.name == "x") Display.sprite = PowerLevel >= States.Length ? States[States.Length - 1] : States[PowerLevel];
+		Display.sprite = PowerLevel >= States.Length ? States[States.Length - 1] : States[PowerLevel];
 		// Abs of z keeps the look direction from flipping to face away when the camera turns
 		// round.
 		Vector3 CameraDirection = new Vector3(Camera.main.transform.right.x, Camera.main.transform.right.y, Mathf.Abs(Camera.main.transform.right.z));

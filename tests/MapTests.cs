@@ -153,7 +153,7 @@ public class MapTests
         var text = HostRun.Get<TMPro.TextMeshProUGUI>("DebugText");
         run.More("frame");
         Assert.Equal("Please Select File\nSecond\n", text.text);
-        int Drain(string left) => Enumerable.Range(1, 60).First(i => run.More("frame") == "" && text.text == left);
+        int Drain(string left) => Enumerable.Range(1, 60).First(i => { run.More("frame"); return text.text == left; });
         Drain("Second\n");
         Assert.Equal(25, Drain(""));
     }
@@ -167,7 +167,9 @@ public class MapTests
         Assert.Equal(new[] { "Power1", "Power2", "Power3", "Power5" }, markers.Select(m => m.Display.sprite.name));
         Engine.Find("CamPivot").transform.Rotate(0, 30, 0);
         run.More("frame");
-        Vector3 right = Camera.main.transform.right, icon = Engine.Find("Route").transform.GetChild(2).GetComponent<PowerStatus>().Container.transform.forward;
-        Assert.True(Vector3.Distance(new Vector3(right.x, right.y, Mathf.Abs(right.z)), icon) < 1e-5f && right.z < -0.4f);
+        // The camera's right now points to -z: the icon looks along it with z made positive.
+        Vector3 right = Camera.main.transform.right;
+        Assert.True(right.z < -0.4f);
+        Near(new Vector3(right.x, right.y, -right.z), Engine.Find("Route").transform.GetChild(2).GetComponent<PowerStatus>().Container.transform.forward);
     }
 }

@@ -145,7 +145,7 @@ public class PaintTests
         Assert.Equal(PaintLine.Mode.None, Paint.mode);
         string[] arcs = File.ReadAllLines(System.IO.Path.Combine(run.Dir, "route.txt"));
         Assert.Equal("6 ", arcs[0]);
-        var values = arcs.Skip(1).Take(9).Select(l => float.Parse(l, CultureInfo.InvariantCulture)).ToArray();
+        var values = arcs.Skip(1).Take(9).Select(l => float.Parse(l)).ToArray();
         // the arc with an action at its middle point is split there
         Assert.Equal(new[] { -45f, 2, 0.01f, -22.5f, 2, 0.01f, -22.5f, 2, 0 }, values, (a, b) => Math.Abs(a - b) < 1e-3);
 
