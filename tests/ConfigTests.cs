@@ -133,7 +133,7 @@ public class ConfigTests
     {
         using var run = new HostRun();
         static string Route(string shown) => string.Join("\n", shown.Split('\n').Where(l => l.Contains(" line ")));
-        string before = Route(Start(run, first: "frame 2\nshow\n"));
+        string before = Route(Start(run, first: "frame\ncancel\nframe\nshow\n"));
         string after = Route(run.More(Look("Imu") + "click ConfigBotEditor SwapLayout\nframe 2\nshow"));
         Assert.NotEmpty(before);
         Assert.Equal(before, after);
