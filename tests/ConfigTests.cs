@@ -17,12 +17,12 @@ public class ConfigTests
     static string[] Nodes => Engine.Objects.Where(o => o.GetComponent<ConfigAttribute>() != null).Select(o => o.name).ToArray();
     static string F(float v) => v.ToString(CultureInfo.InvariantCulture);
 
-    /// <summary>Writes the XML, starts the scene (after the given lines), swaps to the config editor and answers its dialog.</summary>
-    static string Start(HostRun run, string xml = Xml, string first = "")
+    /// <summary>Writes the XML, starts the scene, swaps to the config editor and answers its dialog with the absolute path.</summary>
+    static string Start(HostRun run, string xml = Xml)
     {
         string path = System.IO.Path.Combine(run.Dir, "robot.xml");
         File.WriteAllText(path, xml);
-        return run.Run("layout", first + $"dialog {path}\nclick AutoLayoutEditor SwapLayout\nframe 3\n");
+        return run.Run("layout", $"dialog {path}\nclick AutoLayoutEditor SwapLayout\nframe 3\n");
     }
 
     static string Look(string name) => $"type CName {name}\nclick ConfigBotEditor Look\nframe 100\n";
@@ -132,16 +132,20 @@ public class ConfigTests
     public void SwapBackGivesTheRouteEditorItsViewAndRoute()
     {
         using var run = new HostRun();
-        static string Route(string shown) => string.Join("\n", shown.Split('\n').Where(l => l.Contains(" line ")));
-        string before = Route(Start(run, first: "frame\ncancel\nframe\nshow\n"));
-        string after = Route(run.More(Look("Imu") + "click ConfigBotEditor SwapLayout\nframe 2\nshow"));
-        Assert.NotEmpty(before);
-        Assert.Equal(before, after);
+        AutoLayoutEditor edit = null;
+        string Route() => string.Join(" ", edit.Parts.Select(p => Script.Format(p.transform.position) + Script.Format(p.EndPoint) +
+            Script.Format(p is PathCurve c ? c.Waypoints : ((PathCreator)p).path.GetAllPoints()))) + run.More("print PartsList");
+        run.Run("layout", "frame\ncancel\nframe 5");
+        edit = HostRun.Get<AutoLayoutEditor>("AutoLayoutEditor");
+        string before = Route(), path = System.IO.Path.Combine(run.Dir, "robot.xml");
+        File.WriteAllText(path, Xml);
+        run.More($"dialog {path}\nclick AutoLayoutEditor SwapLayout\nframe 3\n" + Look("Imu") + "click ConfigBotEditor SwapLayout\nframe 2");
+        Assert.Equal(before, Route());
         Assert.True(Cam.GetComponent<Camera>().orthographic);
         Assert.Equal(0, Vector3.Distance(new Vector3(0, 0, -10), Cam.position), 4);
         Assert.Equal(0, Vector3.Distance(Vector3.forward, Cam.forward), 4);
         Assert.False(Editor.gameObject.activeSelf);
-        Assert.True(Engine.Find("AutoLayoutEditor").activeSelf);
+        Assert.True(edit.gameObject.activeSelf);
     }
 
     [Fact]
