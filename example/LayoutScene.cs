@@ -11,7 +11,7 @@ public static class LayoutScene
     {
         var ya = Scenes.Make("YA", ConfigScene.Pivot);
         var xa = Scenes.Make("XA", ya.transform);
-        var cam = Scenes.Camera("Main Camera", 5, xa.transform);
+        var cam = Scenes.Camera("MainCamera", 5, xa.transform);
         var move = cam.gameObject.AddComponent<CamMovement>();
         var routePose = Scenes.Make("RouteCamPos", cam.transform.position);
         var autoFF = Scenes.Make("AutoFF", null, typeof(RectTransform));

@@ -15,7 +15,7 @@ public static class MapScene
     public static void Build()
     {
         var pivot = Scenes.Make("CamPivot");
-        var cam = Scenes.Camera("Main Camera", 5, pivot.transform);
+        var cam = Scenes.Camera("MainCamera", 5, pivot.transform);
         var canvas = Scenes.Make("Canvas", null, typeof(RectTransform));
 
         var menu = Scenes.Make("MapMenu").AddComponent<MapMenu>();

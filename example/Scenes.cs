@@ -50,7 +50,7 @@ public static class Scenes
     }
 
     /// <summary>An orthographic camera of the given size at (0, 0, -10), looking along +z.</summary>
-    public static Camera Camera(string name = "Main Camera", float size = 5, Transform parent = null)
+    public static Camera Camera(string name = "MainCamera", float size = 5, Transform parent = null)
     {
         var cam = Make(name, new Vector3(0, 0, -10), parent).AddComponent<Camera>();
         cam.orthographic = true;

@@ -84,41 +84,41 @@ public class AutoLayoutEditor : MonoBehaviour
         // ConfigBotEditor.SwapLayout keeps the route as it was.
         if (transform.childCount == 0)
         {
-            // Types must hold at least one entry, since index 0 is read before any count check.
-            if (Types[0] == 0)
+        // Types must hold at least one entry, since index 0 is read before any count check.
+        if (Types[0] == 0)
+        {
+            AutoPart tempClone = Instantiate(LinePath,transform.position,Quaternion.identity).GetComponent<PathCurve>();
+            tempClone.ParentEditor = this;
+            Parts.Add(tempClone);
+        }
+        else if (Types[0] == 1)
+        {
+            AutoPart tempClone = Instantiate(CurvePath,transform.position,Quaternion.identity).GetComponent<PathCreator>();
+            tempClone.ParentEditor = this;
+            Parts.Add(tempClone);
+        }
+
+        // Starts at 1 because each later part is spawned at the EndPoint of the part before it.
+        for (int i = 1; i < Types.Count; i++)
+        {
+            if (Types[i] == 0)
             {
-                AutoPart tempClone = Instantiate(LinePath,transform.position,Quaternion.identity).GetComponent<PathCurve>();
+                AutoPart tempClone =  Instantiate(LinePath,Parts[i-1].EndPoint,Quaternion.identity).GetComponent<PathCurve>();
                 tempClone.ParentEditor = this;
                 Parts.Add(tempClone);
             }
-            else if (Types[0] == 1)
+            else if (Types[i] == 1)
             {
-                AutoPart tempClone = Instantiate(CurvePath,transform.position,Quaternion.identity).GetComponent<PathCreator>();
+                AutoPart tempClone =  Instantiate(CurvePath,Parts[i-1].EndPoint,Quaternion.identity).GetComponent<PathCreator>();
                 tempClone.ParentEditor = this;
                 Parts.Add(tempClone);
             }
+            Lasttype.Add(Types[i]);
+        }
 
-            // Starts at 1 because each later part is spawned at the EndPoint of the part before it.
-            for (int i = 1; i < Types.Count; i++)
-            {
-                if (Types[i] == 0)
-                {
-                    AutoPart tempClone =  Instantiate(LinePath,Parts[i-1].EndPoint,Quaternion.identity).GetComponent<PathCurve>();
-                    tempClone.ParentEditor = this;
-                    Parts.Add(tempClone);
-                }
-                else if (Types[i] == 1)
-                {
-                    AutoPart tempClone =  Instantiate(CurvePath,Parts[i-1].EndPoint,Quaternion.identity).GetComponent<PathCreator>();
-                    tempClone.ParentEditor = this;
-                    Parts.Add(tempClone);
-                }
-                Lasttype.Add(Types[i]);
-            }
-
-            // Runs after the chain from Types is built; when a save path is stored it destroys those
-            // parts and rebuilds from the file.
-            LoadLast();
+        // Runs after the chain from Types is built; when a save path is stored it destroys those
+        // parts and rebuilds from the file.
+        LoadLast();
         }
         UpdateCam();
         UpdatePos();

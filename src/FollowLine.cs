@@ -111,8 +111,7 @@ public class FollowLine : MonoBehaviour
             for (int i = 1; i < Path.Waypoints.Length; i++)
             {
 
-                // A waypoint's z is its action index, not a height: the ghost stands at its x, y.
-                GameObject User = Instantiate(Robot, (Vector2)Path.Waypoints[i-1], Quaternion.identity);
+                GameObject User = Instantiate(Robot, Path.Waypoints[i-1], Quaternion.identity);
                 User.transform.parent = Parent.transform;
                 User.transform.rotation = Parent.transform.rotation;
                    

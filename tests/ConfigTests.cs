@@ -13,7 +13,7 @@ public class ConfigTests
 
     static ConfigBotEditor Editor => HostRun.Get<ConfigBotEditor>("ConfigBotEditor");
     static ConfigAttribute Node(string name) => HostRun.Get<ConfigAttribute>(name);
-    static Transform Cam => Engine.Find("Main Camera").transform;
+    static Transform Cam => Engine.Find("MainCamera").transform;
     static string[] Nodes => Engine.Objects.Where(o => o.GetComponent<ConfigAttribute>() != null).Select(o => o.name).ToArray();
     static string F(float v) => v.ToString(CultureInfo.InvariantCulture);
 

@@ -197,7 +197,7 @@ public class LayoutTests
         run.Run("layout", Start + "mouse 400 300\nframe\ndown Mouse2\n" + string.Concat(Enumerable.Range(1, 5).Select(i => $"mouse {400 + 20 * i} {300 + 2 * i}\nframe\n")) +
                           "up Mouse2\nmouse 300 300\nframe\nscroll -1.25\nframe");
         Near(-1, -0.1f, HostRun.Get<Transform>("XA").position);
-        Assert.Equal(7.5f, HostRun.Get<Camera>("Main Camera").orthographicSize, 4);
+        Assert.Equal(7.5f, HostRun.Get<Camera>("MainCamera").orthographicSize, 4);
     }
 
     [Fact]
@@ -205,7 +205,7 @@ public class LayoutTests
     {
         using var run = new HostRun();
         run.Run("layout", Start + "click AutoLayoutEditor AddLine\nframe 2\nclick AutoLayoutEditor SwapLayout\nframe");
-        var cam = HostRun.Get<Camera>("Main Camera");
+        var cam = HostRun.Get<Camera>("MainCamera");
         Assert.False(cam.orthographic);
         Assert.Equal(Edit.OtherCamPos.transform.position, cam.transform.position);
         Assert.True(Edit.OtherEditor.activeSelf);

@@ -121,7 +121,7 @@ public class MapTests
         var want = new[] { (Vector3.zero, Vector3.right), (new Vector3(3, 0), Vector3.up), (new Vector3(3, 3), Vector3.right) };
         for (int i = 0; i < 3; i++)
         {
-            Near(want[i].Item1, ghosts[i].position);
+            Near(want[i].Item1, (Vector2)ghosts[i].position);
             Near(want[i].Item2, ghosts[i].right);
         }
     }
