@@ -89,19 +89,7 @@ public static class LayoutScene
         part.TrailColor = new Material();
         part.Iterations = 2;
         part.SphereSize = 0.1f;
-        part.Marker = new[] { Marker("Marker0"), Marker("Marker1"), Marker("Marker2") };
-        return Engine.MakePrefab(go);
-    }
-
-    /// <summary>A waypoint marker: its power sprite on a container that turns to the camera.</summary>
-    static GameObject Marker(string name)
-    {
-        var go = Scenes.Make(name);
-        var status = go.AddComponent<PowerStatus>();
-        status.Container = Scenes.Make("Container", go.transform);
-        status.Display = Scenes.Make("Display", status.Container.transform, typeof(RectTransform)).AddComponent<Image>();
-        status.States = new Sprite[5];
-        for (int i = 0; i < status.States.Length; i++) status.States[i] = new Sprite { name = "Power" + i };
+        part.Marker = new[] { Scenes.Marker("Marker0", 5), Scenes.Marker("Marker1", 5), Scenes.Marker("Marker2", 5) };
         return Engine.MakePrefab(go);
     }
 

@@ -27,7 +27,7 @@ public static class MapScene
 
         // The route, two points until a file is loaded; markers for actions 0 and 1.
         route.Waypoints = new[] { new Vector4(0, 0, 0, 1), new Vector4(3, 0, 0, 1) };
-        route.Marker = new[] { Marker("Marker"), Marker("ActMarker") };
+        route.Marker = new[] { Scenes.Marker("Marker", 6), Scenes.Marker("ActMarker", 6) };
         route.TrailColor = new Material();
         route.Iterations = 2;
         route.SphereSize = 0.1f;
@@ -86,16 +86,4 @@ public static class MapScene
 
     static void Wall(GameObject field, Vector3 position, Vector3 size) =>
         Scenes.Make("Wall", position, field.transform, typeof(BoxCollider)).transform.localScale = size;
-
-    /// <summary>A waypoint marker: its power sprite (levels 0 to 5) on a container that turns to the camera.</summary>
-    static GameObject Marker(string name)
-    {
-        var go = Scenes.Make(name);
-        var status = go.AddComponent<PowerStatus>();
-        status.Container = Scenes.Make("Icon", go.transform);
-        status.Display = Scenes.Make("Display", status.Container.transform, typeof(RectTransform)).AddComponent<Image>();
-        status.States = new Sprite[6];
-        for (int i = 0; i < status.States.Length; i++) status.States[i] = new Sprite { name = "Power" + i };
-        return Engine.MakePrefab(go);
-    }
 }

@@ -49,6 +49,18 @@ public static class Scenes
         return f;
     }
 
+    /// <summary>A waypoint marker prefab: its power sprites (levels 0 to levels - 1) on a container that turns to the camera.</summary>
+    public static GameObject Marker(string name, int levels)
+    {
+        var go = Make(name);
+        var status = go.AddComponent<PowerStatus>();
+        status.Container = Make("Icon", go.transform);
+        status.Display = Make("Display", status.Container.transform, typeof(RectTransform)).AddComponent<Image>();
+        status.States = new Sprite[levels];
+        for (int i = 0; i < levels; i++) status.States[i] = new Sprite { name = "Power" + i };
+        return Engine.MakePrefab(go);
+    }
+
     /// <summary>An orthographic camera of the given size at (0, 0, -10), looking along +z.</summary>
     public static Camera Camera(string name = "MainCamera", float size = 5, Transform parent = null)
     {
