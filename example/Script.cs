@@ -95,6 +95,12 @@ public static class Script
     static float Number(string s) =>
         float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : throw new ScriptError("not a number: " + s);
 
+    static Vector3 Vector(string s)
+    {
+        float[] n = s.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Select(Number).ToArray();
+        return n.Length == 3 ? new Vector3(n[0], n[1], n[2]) : throw new ScriptError("not three numbers: " + s);
+    }
+
     static KeyCode Key(string s) =>
         Enum.TryParse(s, true, out KeyCode k) ? k : throw new ScriptError("no such key: " + s);
 
@@ -155,6 +161,7 @@ public static class Script
         object v = type == typeof(string) ? value
             : type == typeof(bool) ? bool.Parse(value)
             : type.IsEnum ? Enum.Parse(type, value, true)
+            : type == typeof(Vector3) ? Vector(value)
             : Convert.ChangeType(Number(value), type, CultureInfo.InvariantCulture);
         if (member is FieldInfo fi) fi.SetValue(c, v);
         else ((PropertyInfo)member).SetValue(c, v);

@@ -27,9 +27,7 @@ public class DemoTests
     public void CurvedLineRunsSmoothlyThroughItsPointsAndFollowsAMovedPoint()
     {
         using var run = new HostRun();
-        run.Run("demo", "select Point#1\nframe");
-        HostRun.Get<CurvedLinePoint>("Point#1").transform.position = new Vector3(-1, 3, 0);
-        string shown = run.More("frame\nshow");
+        string shown = run.Run("demo", "select Point#1\nframe\nset Point#1 position -1 3 0\nframe\nshow");
         var line = Regex.Matches(shown.Split('\n').Single(l => l.StartsWith("CurvedLine line")), @"\(([-\d.]+), ([-\d.]+), [-\d.]+\)")
             .Select(m => new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture))).ToList();
         // Through every point, in order, the moved one where it now is.
