@@ -540,13 +540,15 @@ public class AutoLayoutEditor : MonoBehaviour
         for (int i = 0; i < Parts.Count; i++)
         {
             // The first part is pinned to the editor's position; the inner loop then chains every
-            // later part to its predecessor's EndPoint.
+            // later part to its predecessor's EndPoint, each EndPoint moving with its part.
+            Parts[0].EndPoint += transform.position - Parts[0].transform.position;
             Parts[0].transform.position = transform.position;Parts[0].ParentEditor = this;Parts[0].Index = 0;
             Parts[i].transform.parent = transform;
             for (int j = 1; j < Parts.Count; j++)
             {
                 Parts[j].Index = j;
                 Parts[j].ParentEditor = this;
+                Parts[j].EndPoint += Parts[j-1].EndPoint - Parts[j].transform.position;
                 Parts[j].transform.position = Parts[j-1].EndPoint;
 
             }
@@ -793,14 +795,14 @@ public class AutoLayoutEditor : MonoBehaviour
     }
 
     /// <summary>
-    /// Swaps list positions only; positions and indices are recomputed on the next UpdatePos.
+    /// Swaps list positions, then brings positions and indices up to date at once.
     /// </summary>
     public void Switch(int CurrentIndex, int NewIndex)
     {
         AutoPart temp = Parts[CurrentIndex];
         Parts[CurrentIndex] = Parts[NewIndex];
         Parts[NewIndex] = temp;
-        
+        UpdatePos();
     }
 
     public void AddCurve()

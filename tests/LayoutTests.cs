@@ -94,14 +94,28 @@ public class LayoutTests
     }
 
     [Fact]
+    public void SwitchingRowsReordersAndJoinsThePartsAndKeepsTheirPoints()
+    {
+        using var run = new HostRun();
+        run.Run("layout", Start + "frame 3");
+        string saved = Edit.SaveOut, export = Edit.TotalOutput, waypoints = Script.Format(Line.Waypoints);
+        run.More("click PartRow(Clone)#1 SwitchUp\nframe 5");
+        Assert.Equal(new[] { 0, 1 }, Edit.Parts.Select(p => p.Index));
+        Assert.Equal(waypoints, Script.Format(Line.Waypoints));
+        Near(0, 0, Curve.transform.position);
+        Near(Curve.EndPoint.x, Curve.EndPoint.y, Line.transform.position);
+        Assert.Equal(export.Split('\n')[0] + "\n" + Curve.OutPutLines + Line.OutPutLines, Edit.TotalOutput);
+        run.More("click PartRow(Clone)#0 SwitchDown\nframe 5");
+        Assert.Equal(new[] { AutoPart.AutoType.Line, AutoPart.AutoType.Curve }, Edit.Parts.Select(p => p.Type));
+        Assert.Equal(saved, Edit.SaveOut);
+        Assert.Equal(export, Edit.TotalOutput);
+    }
+
+    [Fact]
     public void EachPartStartsAtTheEndOfThePartBefore()
     {
         using var run = new HostRun();
-        run.Run("layout", Start + "click PartRow(Clone)#1 SwitchUp\ndown Space\nframe 3\nup Space\nframe");
-        Assert.Equal(new[] { 0, 1 }, Edit.Parts.Select(p => p.Index));
-        Near(Curve.EndPoint.x, Curve.EndPoint.y, Line.transform.position);
-        Near(0, 0, Curve.transform.position);
-        run.More("click AutoLayoutEditor AddLine\nframe 2\nclick PartRow(Clone)#0 RemoveIndex\ndown Space\nframe 3\nup Space");
+        run.Run("layout", Start + "click AutoLayoutEditor AddLine\nframe 2\nclick PartRow(Clone)#0 RemoveIndex\ndown Space\nframe 3\nup Space");
         Assert.Equal(new[] { 0, 1 }, Edit.Parts.Select(p => p.Index));
         Near(Edit.Parts[0].EndPoint.x, Edit.Parts[0].EndPoint.y, Edit.Parts[1].transform.position);
     }
