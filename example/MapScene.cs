@@ -38,7 +38,7 @@ public static class MapScene
         route.ParentEditor.Parts.Add(route);
         editor.SetActive(false);
 
-        // The robot: FollowLine drives it in steps of a quarter leg (legs of whole units end exactly).
+        // The robot: FollowLine drives it in steps of a quarter leg.
         robot.AddComponent<Rigidbody>();
         hitBox.GetComponent<BoxCollider>().isTrigger = true;
         var hitError = Engine.MakePrefab(Scenes.Make("HitError"));

@@ -42,10 +42,8 @@ public class FollowLine : MonoBehaviour
         {
             if (step < Path.Waypoints.Length)
             {
-                // Exact float equality: a leg only finishes if repeated additions of
-                // Distances[step]/increments land exactly on the total, so increments must suit
-                // the distance or the robot never stops driving.
-                if (DisTrav == Path.Distances[step])
+                // A leg finishes once the steps driven are within half a step of its distance.
+                if (Mathf.Abs(DisTrav - Path.Distances[step]) <= Path.Distances[step] / increments / 2)
                 {
                     DisTrav = 0;
                     AngleAt = 0;
@@ -53,9 +51,8 @@ public class FollowLine : MonoBehaviour
                 }
                 else
                 {
-                    // Same exact comparison as the distance check; for a zero angle it passes at
-                    // once and the turn is skipped.
-                    if (AngleAt != Path.Angles[step - 1])
+                    // Turns until within half a step of the angle; a zero angle skips the turn.
+                    if (Mathf.Abs(AngleAt - Path.Angles[step - 1]) > Mathf.Abs(Path.Angles[step - 1] / increments) / 2)
                     {
                         MovingRobot.transform.Rotate(0, 0, -Path.Angles[step - 1] / increments);
                         AngleAt += Path.Angles[step - 1] / increments;

@@ -46,6 +46,11 @@ public class MapMenu : MonoBehaviour
 
 	}
 
+	void Update()
+	{
+		MoveCam();
+	}
+
 
 
 	IEnumerator SelectFiles()

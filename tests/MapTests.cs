@@ -99,9 +99,10 @@ public class MapTests
     [Fact]
     public void TestRunDrivesTheDrawnRouteLegByLegAndStartsOver()
     {
-        // A leg: a frame to start it, four turning steps (none on the first), four driving steps.
-        using var run = Loaded(Square, out _, "click MapMenu TestRun");
-        var want = new[] { (5, new Vector3(3, 0), 0), (9, new Vector3(3, 3), 90), (9, new Vector3(6, 3), 0), (1, Vector3.zero, 0), (5, new Vector3(3, 0), 0) };
+        // Steps of a tenth (their sums miss the totals): ten turning steps (none on the first), ten
+        // driving steps, and a frame to end the leg.
+        using var run = Loaded(Square, out _, "set FollowLine increments 10\nclick MapMenu TestRun");
+        var want = new[] { (11, new Vector3(3, 0), 0), (21, new Vector3(3, 3), 90), (21, new Vector3(6, 3), 0), (1, Vector3.zero, 0), (11, new Vector3(3, 0), 0) };
         foreach (var (frames, at, angle) in want)
         {
             run.More("frame " + frames);
@@ -159,17 +160,25 @@ public class MapTests
     }
 
     [Fact]
-    public void MarkersShowTheirPowerSpriteAndTurnWithTheCamera()
+    public void MarkersShowTheirPowerSpriteAndTurnWithTheCameraThatTurnsPansAndZooms()
     {
-        using var run = Loaded(Square, out _, "frame");
+        using var run = Loaded(Square, out _, "mouse 400 300\nframe");
         var markers = Enumerable.Range(0, Engine.Find("Route").transform.childCount)
             .Select(i => Engine.Find("Route").transform.GetChild(i).GetComponent<PowerStatus>()).ToList();
         Assert.Equal(new[] { "Power1", "Power2", "Power3", "Power5" }, markers.Select(m => m.Display.sprite.name));
-        Engine.Find("CamPivot").transform.Rotate(0, 30, 0);
-        run.More("frame");
+        // Fire2: 60 px right turns the pivot 30°, 20 px up tilts the camera 10°.
+        run.More("down Mouse1\nmouse 460 300\nframe\nmouse 460 320\nframe\nup Mouse1\nframe");
+        Assert.Equal("(0, 30, 0) (350, 30, 0)", Script.Format(Engine.Find("CamPivot").transform.eulerAngles) + " " + Script.Format(Camera.main.transform.eulerAngles));
         // The camera's right now points to -z: the icon looks along it with z made positive.
         Vector3 right = Camera.main.transform.right;
         Assert.True(right.z < -0.4f);
         Near(new Vector3(right.x, right.y, -right.z), Engine.Find("Route").transform.GetChild(2).GetComponent<PowerStatus>().Container.transform.forward);
+        // Fire3 pans the pivot against the mouse; the wheel moves it along the view.
+        var pivot = Engine.Find("CamPivot").transform;
+        run.More("down Mouse2\nmouse 400 300\nframe\nup Mouse2\nframe");
+        Near(pivot.right * 0.6f + Camera.main.transform.up * 0.2f, pivot.position);
+        Vector3 before = pivot.position;
+        run.More("scroll 1\nframe");
+        Near(before + Camera.main.transform.forward * 2, pivot.position);
     }
 }
