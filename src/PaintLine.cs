@@ -928,7 +928,7 @@ public class PaintLine : MonoBehaviour
     private void GenerateDataPoints()
     {
         // Get Points
-        Vector2[] Points = GetPoints();
+        Vector3[] Points = GetPoints();
 
         // If division
         Data = new List<CemiCurveData>();
@@ -951,20 +951,20 @@ public class PaintLine : MonoBehaviour
 
                 // Get Relative dir
                 // & Add Act amount
-                    Relative(Points[v], CircleData.Center, Points[v + 3])), (float)CircleData.Radius, Line.GetPosition(v + 2).z);
+                    Relative(Points[v], CircleData.Center, Points[v + 3])), (float)CircleData.Radius, Points[v + 2].z);
 
                 // When the middle point carries an action, the arc is split there into two arcs on
                 // the same circle, so that action is emitted at its own point. Otherwise a single
                 // arc carries only the end point's action.
-                if (Line.GetPosition(v + 1).z != 0)
+                if (Points[v + 1].z != 0)
                 {
                     // Both halves take their sign from the same point v + 3 as the whole arc, so
                     // they always turn the same way.
                     float Angle1 = AngleFromCirclePoints(Points[v], Points[v + 1], (float)CircleData.Radius) * Relative(Points[v], CircleData.Center, Points[v + 3]);
                     float Angle2 = AngleFromCirclePoints(Points[v + 1], Points[v + 2], (float)CircleData.Radius) * Relative(Points[v], CircleData.Center, Points[v + 3]);
 
-                    CemiCurveData Temp1 = new CemiCurveData(Angle1, (float)CircleData.Radius, Line.GetPosition(v + 1).z);
-                    CemiCurveData Temp2 = new CemiCurveData(Angle2, (float)CircleData.Radius, Line.GetPosition(v + 2).z);
+                    CemiCurveData Temp1 = new CemiCurveData(Angle1, (float)CircleData.Radius, Points[v + 1].z);
+                    CemiCurveData Temp2 = new CemiCurveData(Angle2, (float)CircleData.Radius, Points[v + 2].z);
 
                     Data.Add(Temp1);
                     Data.Add(Temp2);
@@ -981,7 +981,7 @@ public class PaintLine : MonoBehaviour
     private void OnDrawGizmos()
     {
         // Get Points
-        Vector2[] Points = GetPoints();
+        Vector3[] Points = GetPoints();
 
         // If division
         Data = new List<CemiCurveData>();
@@ -1002,15 +1002,15 @@ public class PaintLine : MonoBehaviour
                     Relative(Points[v], CircleData.Center, Points[v + 3]);
 
                 // Add Data
-                CemiCurveData Temp = new CemiCurveData(Angle, (float)CircleData.Radius, Line.GetPosition(v + 2).z);
+                CemiCurveData Temp = new CemiCurveData(Angle, (float)CircleData.Radius, Points[v + 2].z);
 
-                if (Line.GetPosition(v + 1).z != 0)
+                if (Points[v + 1].z != 0)
                 {
                     float Angle1 = AngleFromCirclePoints(Points[v], Points[v + 1], (float)CircleData.Radius) * Relative(Points[v], CircleData.Center, Points[v + 3]);
                     float Angle2 = AngleFromCirclePoints(Points[v + 1], Points[v + 2], (float)CircleData.Radius) * Relative(Points[v], CircleData.Center, Points[v + 3]);
 
-                    CemiCurveData Temp1 = new CemiCurveData(Angle1, (float)CircleData.Radius, Line.GetPosition(v + 1).z);
-                    CemiCurveData Temp2 = new CemiCurveData(Angle2, (float)CircleData.Radius, Line.GetPosition(v + 2).z);
+                    CemiCurveData Temp1 = new CemiCurveData(Angle1, (float)CircleData.Radius, Points[v + 1].z);
+                    CemiCurveData Temp2 = new CemiCurveData(Angle2, (float)CircleData.Radius, Points[v + 2].z);
 
                     Data.Add(Temp1);
                     Data.Add(Temp2);
@@ -1046,22 +1046,22 @@ public class PaintLine : MonoBehaviour
     /// <summary>
     /// Get the Points of the Line
     /// </summary>
-    /// <returns>Vector2[] of all unique points</returns>
-    private Vector2[] GetPoints()
+    /// <returns>Vector3[] of all unique points, each with its action in z</returns>
+    private Vector3[] GetPoints()
     {
         // Get Lines
-        List<Vector2> PointList = new List<Vector2>();
+        List<Vector3> PointList = new List<Vector3>();
 
         // Iterate from start to end of points and remove overlaps
         if(Line.positionCount > 0)
         {
             // Consecutive points closer than 0.001 to the last kept point are dropped, because
             // coincident points would make findCircle's denominators zero.
-            PointList.Add(new Vector2(Line.GetPosition(0).x, Line.GetPosition(0).y));
+            PointList.Add(Line.GetPosition(0));
             for (int i = 1; i < Line.positionCount; i++)
                 // Distance Overlap Check
                 if (Vector2.Distance(PointList[PointList.Count - 1], new Vector2(Line.GetPosition(i).x, Line.GetPosition(i).y)) > 0.001f)
-                    PointList.Add(new Vector2(Line.GetPosition(i).x, Line.GetPosition(i).y));
+                    PointList.Add(Line.GetPosition(i));
         }
 
         Debug.Log("Length: " + PointList.Count.ToString());

@@ -135,24 +135,43 @@ public class PaintTests
         Near(2, 0, 0, p[^1]);
     }
 
+    /// <summary>The arc, held still for two more frames at its start (points stack there), 0.02 at point 2, 0.01 at point 3.</summary>
+    static readonly string StackedArcWithActions = "scroll 0.5\n" + Stroke(new[] { Arc[0], Arc[0] }.Concat(Arc).ToArray())
+        + "click PaintLine SetMode 2\nscroll -0.7\n" + Click(Arc[2].Item1, Arc[2].Item2) + Click(Arc[2].Item1, Arc[2].Item2) + Click(Arc[3].Item1, Arc[3].Item2);
+
     [Fact]
     public void SaveWritesTheRawPointsAndTheArcsOfAQuarterCircle()
     {
         using var run = new HostRun();
-        string output = run.Run("paint", "scroll 0.5\n" + Stroke(Arc) + "click PaintLine SetMode 2\nscroll -0.7\n"
-            + Click(Arc[2].Item1, Arc[2].Item2) + Click(Arc[3].Item1, Arc[3].Item2) + "click PaintLine SaveData\ndialog route\nframe");
+        string output = run.Run("paint", StackedArcWithActions + "click PaintLine SaveData\ndialog route\nframe");
         Assert.Contains("[dialog] chose route", output);
         Assert.Equal(PaintLine.Mode.None, Paint.mode);
         string[] arcs = File.ReadAllLines(System.IO.Path.Combine(run.Dir, "route.txt"));
-        Assert.Equal("6 ", arcs[0]);
+        Assert.Equal("8 ", arcs[0]);
         var values = arcs.Skip(1).Take(9).Select(l => float.Parse(l)).ToArray();
-        // the arc with an action at its middle point is split there
-        Assert.Equal(new[] { -45f, 2, 0.01f, -22.5f, 2, 0.01f, -22.5f, 2, 0 }, values, (a, b) => Math.Abs(a - b) < 1e-3);
+        // each action on the arc that ends at its point; the arc with an action at its middle point is split there
+        Assert.Equal(new[] { -45f, 2, 0.02f, -22.5f, 2, 0.01f, -22.5f, 2, 0 }, values, (a, b) => Math.Abs(a - b) < 1e-3);
 
         run.More("click PaintLine SetMode 1\n" + Click(Arc[5].Item1, Arc[5].Item2) + Keys("LeftControl", "S"));
-        Assert.StartsWith("5 ", File.ReadAllText(System.IO.Path.Combine(run.Dir, "route_XYAct.txt")));
-        Assert.StartsWith("5 ", File.ReadAllText(System.IO.Path.Combine(run.Dir, "route.txt")));
+        Assert.StartsWith("7 ", File.ReadAllText(System.IO.Path.Combine(run.Dir, "route_XYAct.txt")));
+        Assert.StartsWith("7 ", File.ReadAllText(System.IO.Path.Combine(run.Dir, "route.txt")));
         Assert.Contains("[dialog] save", run.More("down LeftControl\n" + Keys("N") + Keys("S") + "up LeftControl\ncancel\nframe"));
+    }
+
+    [Fact]
+    public void SmoothedLineKeepsEachActionOnTheArcAtItsOwnPoint()
+    {
+        using var run = new HostRun();
+        run.Run("paint", StackedArcWithActions + "click PaintLine SmoothLine\nclick PaintLine SaveData\ndialog route\nframe");
+        // Smoothed, each action point is followed by a twin without an action. Of the 29 points
+        // left once repeats are dropped, 11 (0.02) splits arc 10-12, the sixth, and 17 (0.01)
+        // splits arc 16-18, the tenth.
+        var want = new float[15];
+        want[5] = 0.02f;
+        want[9] = 0.01f;
+        // The arc file: the count, then angle, radius and action an arc.
+        Assert.Equal(want, File.ReadAllLines(System.IO.Path.Combine(run.Dir, "route.txt")).Skip(1).TakeWhile(l => l != "")
+            .Where((l, i) => i % 3 == 2).Select(l => float.Parse(l)));
     }
 
     [Fact]
