@@ -98,18 +98,18 @@ public class AutoLayoutEditor : MonoBehaviour
             Parts.Add(tempClone);
         }
 
-        // Starts at 1 because each later part is spawned at the EndPoint of the part before it.
+        // Starts at 1 because each later part is spawned at the EndPoint of the last part made.
         for (int i = 1; i < Types.Count; i++)
         {
             if (Types[i] == 0)
             {
-                AutoPart tempClone =  Instantiate(LinePath,Parts[i-1].EndPoint,Quaternion.identity).GetComponent<PathCurve>();
+                AutoPart tempClone =  Instantiate(LinePath,Parts[Parts.Count-1].EndPoint,Quaternion.identity).GetComponent<PathCurve>();
                 tempClone.ParentEditor = this;
                 Parts.Add(tempClone);
             }
             else if (Types[i] == 1)
             {
-                AutoPart tempClone =  Instantiate(CurvePath,Parts[i-1].EndPoint,Quaternion.identity).GetComponent<PathCreator>();
+                AutoPart tempClone =  Instantiate(CurvePath,Parts[Parts.Count-1].EndPoint,Quaternion.identity).GetComponent<PathCreator>();
                 tempClone.ParentEditor = this;
                 Parts.Add(tempClone);
             }
@@ -132,7 +132,7 @@ public class AutoLayoutEditor : MonoBehaviour
     void Update()
     {
         UpdateCam();
-        // One-time setup on the first frame, run only when at least one part exists; with an empty
+        // One-time setup on the first frame, run once when at least one part exists; with an empty
         // list StartUp stays false and this is retried each frame.
         if (!StartUp)
         {
@@ -145,6 +145,7 @@ public class AutoLayoutEditor : MonoBehaviour
                 UpdateBase();
                 StartUp = true;
                 LoadImageBase();
+                break;
             }
         }
 
@@ -275,7 +276,8 @@ public class AutoLayoutEditor : MonoBehaviour
 
     public void UploadOutput()
     {
-        if (PlayerPrefs.HasKey("OutPath") && Address.text.Length>0)
+        // As in Save, the empty path left by ClearSaveSetts counts as no export.
+        if (PlayerPrefs.GetString("OutPath").Length>1 && Address.text.Length>0)
         {
             string FTPAdress = "ftp://" + Address.text + "/";
             string Name = "";
@@ -366,6 +368,8 @@ public class AutoLayoutEditor : MonoBehaviour
 
     void UpdateBaseLoc()
     {
+        // Takes up the stored edits first, so the field is not moved back to old base values.
+        UpdateBase();
         FeildObject.transform.position = PosBase;
         FeildObject.transform.localScale = ScaleBase;
         FeildObject.transform.eulerAngles = new Vector3(0,0,RotBase);

@@ -186,9 +186,9 @@ public class PathCurve : AutoPart
                 else
                 {
 
-                    // CheckOrder gives +1 or -1 (0 on a tie), placing the new point on the side of
-                    // the nearer neighbour.
-                    TempWaypoints.Insert((WorkingIndex + CheckOrder(WorkingIndex)), new Vector4(CursorLoc.x, CursorLoc.y, 0, 1));
+                    // CheckOrder gives +1 or -1 (0 on a tie): the new point goes between the nearest
+                    // point and its nearer neighbour, after it for +1 and before it otherwise.
+                    TempWaypoints.Insert((WorkingIndex + Mathf.Max(CheckOrder(WorkingIndex), 0)), new Vector4(CursorLoc.x, CursorLoc.y, 0, 1));
                 }
 
 
@@ -418,11 +418,11 @@ public class PathCurve : AutoPart
         // At either end there is only one neighbour, so the point goes after it.
         if (closest < Waypoints.Length - 1 && closest > 0)
         {
-            if (Vector3.Distance(CursorLoc, Waypoints[closest + 1]) < Vector3.Distance(CursorLoc, Waypoints[closest - 1]))
+            if (Vector2.Distance(CursorLoc, Waypoints[closest + 1]) < Vector2.Distance(CursorLoc, Waypoints[closest - 1]))
             {
                 return 1;
             }
-            else if (Vector3.Distance(CursorLoc, Waypoints[closest + 1]) > Vector3.Distance(CursorLoc, Waypoints[closest - 1]))
+            else if (Vector2.Distance(CursorLoc, Waypoints[closest + 1]) > Vector2.Distance(CursorLoc, Waypoints[closest - 1]))
             {
                 return -1;
             }
@@ -486,7 +486,7 @@ public class PathCurve : AutoPart
 
 
         // Needs at least two waypoints, as Temp[1] is read.
-        GameObject Marker2 = Instantiate(Marker[((int)TempPos[0].z) < Marker.Length ? ((int)TempPos[0].z) : 0], Temp[0], Quaternion.LookRotation(Temp[1], -Vector3.forward));
+        GameObject Marker2 = Instantiate(Marker[((int)TempPos[0].z) < Marker.Length ? ((int)TempPos[0].z) : 0], Temp[0], Quaternion.LookRotation(Temp[1] - Temp[0], -Vector3.forward));
 
         SpawnedMarkers.Add(Marker2);
 

@@ -83,7 +83,7 @@ public class PathPlacer : MonoBehaviour
         int Acc = 10;
         for (int i = 0; i < Acc; i++)
         {
-            Vector3 pos = (P1 + (P2 - P1) * (1/Acc * (i)) * 5);
+            Vector3 pos = (P1 + (P2 - P1) * (1f/Acc * (i)) * 5);
             SpawnedPoints.Add(Instantiate(ControlLine,pos,Quaternion.identity));
 
         }
@@ -107,8 +107,8 @@ public class PathPlacer : MonoBehaviour
                     CData C = findCircle(EvenPoints[i].x, EvenPoints[i].y, EvenPoints[i + 1].x, EvenPoints[i + 1].y, EvenPoints[i + 2].x, EvenPoints[i + 2].y);
                     // The sign gives the turn direction from the center's side relative to the
                     // next point. The last arc has no i+3, so it uses the previous point with the
-                    // sign negated.
-                    CemiCurveData CurveData = new CemiCurveData(AngleFromCirclePoints(EvenPoints[i], EvenPoints[i + 2], (float) C.Radius) * ((i + 3 < EvenPoints.Length) ? Relative(EvenPoints[i], C.Center, EvenPoints[i + 3]) : -Relative(EvenPoints[i], C.Center, EvenPoints[i - 1])), (float) C.Radius);
+                    // sign negated; a lone arc has no previous point either and uses its middle one.
+                    CemiCurveData CurveData = new CemiCurveData(AngleFromCirclePoints(EvenPoints[i], EvenPoints[i + 2], (float) C.Radius) * ((i + 3 < EvenPoints.Length) ? Relative(EvenPoints[i], C.Center, EvenPoints[i + 3]) : (i > 0 ? -Relative(EvenPoints[i], C.Center, EvenPoints[i - 1]) : Relative(EvenPoints[i], C.Center, EvenPoints[i + 1]))), (float) C.Radius);
                     CurveData.SetPos(EvenPoints[i+2]);
                     Data.Add(CurveData);
 
@@ -118,8 +118,9 @@ public class PathPlacer : MonoBehaviour
                 }
             }
 
-            // Requires at least three evenly spaced points so that Data holds an arc.
-            LastPoint = Data[Data.Count - 1].Pos;
+            // With fewer than three evenly spaced points there is no arc, and the part ends where it
+            // starts.
+            LastPoint = Data.Count > 0 ? Data[Data.Count - 1].Pos : (Vector3) EvenPoints[0];
         }
         
     }

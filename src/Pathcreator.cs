@@ -46,6 +46,7 @@ public class PathCreator : AutoPart
     /// </summary>
     int selectedSegmentIndex = -1;
 
+    [SerializeField]
     private string P = "";
     public List<Vector3> TemPoints = new List<Vector3>();
 
@@ -342,7 +343,7 @@ public class PathCreator : AutoPart
             Points.Add(new Vector3(x, y, z));
         }
         
-        path = new Path(Points, transform.position);
+        path.SetPoints(Points, transform.position);
 
     }
 
@@ -352,7 +353,7 @@ public class PathCreator : AutoPart
         string Save = "";
         for (int i = 0; i < points.Length; i++)
         {
-            Save += points[i].x + "\n" + points[i].y + "\n";
+            Save += points[i].x + "\n" + points[i].y + "\n" + points[i].z + "\n";
         }
 
         System.IO.File.WriteAllText(P, Save);

@@ -59,6 +59,9 @@ public class LayoutTests
         Near(3, 1.5f, Line.Waypoints[2]);
         run.More(Click(580, 390, "Mouse1") + Click(520, 300, "Mouse1"));
         Assert.Equal(3, Line.Waypoints.Length);
+        // Nearest (2, 0), whose previous neighbour is the nearer: the point goes between the two.
+        run.More(Click(508, 288, "Mouse0", "LeftShift"));
+        Assert.Equal("(0, 0, 0, 1) (1.8, -0.2, 0, 1) (2, 0, 0, 1)", string.Join(" ", Line.Waypoints.Take(3).Select(w => Script.Format(w))));
     }
 
     [Fact]
@@ -78,6 +81,32 @@ public class LayoutTests
         run.More(Click(626, 416, "Mouse1") + Click(560, 380, "Mouse1"));
         Assert.Equal(7, Curve.path.NumPoints);
         Near(4, 2, Curve.path[0] - Curve.transform.position);
+    }
+
+    [Fact]
+    public void CurvePartSavesToItsFileAndLoadsItBack()
+    {
+        using var run = new HostRun();
+        run.Run("layout", Start + "set CurvePart(Clone) P curve.txt\nclick CurvePart(Clone) Save\nframe");
+        string saved = Curve.SaveLines, export = Curve.OutPutLines;
+        Assert.Equal(3 * Curve.path.NumPoints, File.ReadAllLines("curve.txt").Length);
+        run.More("click PartRow(Clone)#1 SetActive\n" + Click(820, 420, "Mouse0", "LeftShift") + "click CurvePart(Clone) LoadPoints\nframe 2");
+        Assert.Equal(saved, Curve.SaveLines);
+        Assert.Equal(export, Curve.OutPutLines);
+    }
+
+    [Fact]
+    public void WideSpacingLeavesOneArcOrNoneAndThePartEndsWhereItsArcsEnd()
+    {
+        using var run = new HostRun();
+        string spacing(float s) => $"click PartRow(Clone)#1 SetActive\ntype Spacing {s}\nclick AutoLayoutEditor ChangeSpacing Spacing\nframe 2\n";
+        run.Run("layout", Start + "click PartRow(Clone)#1 SetActive\nclick AutoLayoutEditor AddLine\nframe 2");
+        Assert.DoesNotContain("Exception", run.More(spacing(1.2f)));
+        Assert.Equal(6, Curve.TotalPoints);
+        Assert.StartsWith("0\n0\n0\n0\n74.8", Curve.OutPutLines);
+        Assert.DoesNotContain("Exception", run.More(spacing(2)));
+        Assert.Equal(0, Curve.TotalPoints);
+        Near(4, 2, Curve.EndPoint);
     }
 
     [Fact]
@@ -132,6 +161,7 @@ public class LayoutTests
         Assert.Equal(2, Edit.Parts.Count);
         Assert.Equal("Type: <LINE>|Active|Type: <CURVE>|In Active|", Texts(run));
         Assert.Contains("[dialog] save", run.More("click AutoLayoutEditor ClearSaveSetts\nclick AutoLayoutEditor Save\ncancel\nframe"));
+        Assert.DoesNotContain("Exception", run.More("type Address robot\nclick AutoLayoutEditor UploadOutput"));
         Assert.DoesNotContain("ArgumentException", run.Run("layout", "frame"));
     }
 
