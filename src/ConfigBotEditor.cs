@@ -87,7 +87,7 @@ public class ConfigBotEditor : MonoBehaviour
         settings.IgnoreComments = true;
         settings.IgnoreProcessingInstructions = true;
 
-        XmlReader reader = XmlReader.Create(Path, settings);
+        using XmlReader reader = XmlReader.Create(Path, settings);
 
         XmlDocument XmlDoc = new XmlDocument();
         XmlDoc.Load(reader);
@@ -152,6 +152,12 @@ public class ConfigBotEditor : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        // Nothing is loaded while the file dialog is open or after it was cancelled.
+        if (Bot == null)
+        {
+            return;
+        }
+
         // The tree is moved to the controller before the labels are turned toward the camera.
         UpdateBot();
         UpdateAtts();
@@ -218,7 +224,7 @@ public class ConfigBotEditor : MonoBehaviour
                 {
                     // Points the label's forward axis from the camera to the node, so it faces the
                     // viewer.
-                    Att[i].Rotate.transform.rotation = Quaternion.LookRotation(Att[i].transform.position - Camera.current.transform.position, Camera.current.transform.up);
+                    Att[i].Rotate.transform.rotation = Quaternion.LookRotation(Att[i].transform.position - Cam.transform.position, Cam.transform.up);
                 }
             }
 
@@ -336,9 +342,9 @@ public class ConfigBotEditor : MonoBehaviour
     }
 
     /// <summary>
-    /// NodeName is set before the loop, so the current node matches its own entry and keeps its
-    /// slot in the parent's Children. Setting Target again re-runs the flight, which rebuilds the
-    /// panels with the new name.
+    /// The current node keeps its slot in the parent's Children (the root has no parent), and its
+    /// children take the new name as their ParentNode. Setting Target again re-runs the flight,
+    /// which rebuilds the panels with the new name.
     /// </summary>
     public void UpdateName(InputField NewName)
     {
@@ -346,21 +352,28 @@ public class ConfigBotEditor : MonoBehaviour
         {
             List<ConfigAttribute> old = new List<ConfigAttribute>();
             CurrentNode.GetComponent<ConfigAttribute>().NodeName = NewName.text;
-            for (int i = 0; i < CurrentNode.GetComponent<ConfigAttribute>().ParentNodeAtts.Children.Count; i++)
+            if (CurrentNode.GetComponent<ConfigAttribute>().ParentNodeAtts != null)
             {
-                if (CurrentNode.GetComponent<ConfigAttribute>().NodeName.Equals(CurrentNode.GetComponent<ConfigAttribute>().ParentNodeAtts.Children[i].NodeName))
+                for (int i = 0; i < CurrentNode.GetComponent<ConfigAttribute>().ParentNodeAtts.Children.Count; i++)
                 {
-                    old.Add(CurrentNode.GetComponent<ConfigAttribute>());
+                    if (CurrentNode.GetComponent<ConfigAttribute>().ParentNodeAtts.Children[i] == CurrentNode.GetComponent<ConfigAttribute>())
+                    {
+                        old.Add(CurrentNode.GetComponent<ConfigAttribute>());
+                    }
+                    else
+                    {
+                        old.Add(CurrentNode.GetComponent<ConfigAttribute>().ParentNodeAtts.Children[i]);
+                    }
                 }
-                else
+                CurrentNode.GetComponent<ConfigAttribute>().ParentNodeAtts.Children.Clear();
+                for (int i = 0; i < old.Count; i++)
                 {
-                    old.Add(CurrentNode.GetComponent<ConfigAttribute>().ParentNodeAtts.Children[i]);
+                    CurrentNode.GetComponent<ConfigAttribute>().ParentNodeAtts.Children.Add(old[i]);
                 }
             }
-            CurrentNode.GetComponent<ConfigAttribute>().ParentNodeAtts.Children.Clear();
-            for (int i = 0; i < old.Count; i++)
+            for (int i = 0; i < CurrentNode.GetComponent<ConfigAttribute>().Children.Count; i++)
             {
-                CurrentNode.GetComponent<ConfigAttribute>().ParentNodeAtts.Children.Add(old[i]);
+                CurrentNode.GetComponent<ConfigAttribute>().Children[i].ParentNode = NewName.text;
             }
 
             CurrentNode.name = NewName.text;
@@ -465,7 +478,7 @@ public class ConfigBotEditor : MonoBehaviour
 
         for (int i = 0; i < Node.ParentNodeAtts.Children.Count; i++)
         {
-            if (!Node.ParentNodeAtts.Children[i].NodeName.Equals(Node.NodeName))
+            if (Node.ParentNodeAtts.Children[i] != Node)
             {
                 Attrr.Add(Node.ParentNodeAtts.Children[i]);
             }
@@ -579,10 +592,10 @@ public class ConfigBotEditor : MonoBehaviour
 
         if (FileBrowser.Success && FileBrowser.Result.Length > 0)
         {
-            // The path is stored so later enables load it without asking. If the dialog is
-            // cancelled, nothing is saved or loaded.
-            PlayerPrefs.SetString("XmlPath", FileBrowser.Result);
+            // The path is stored once it has loaded, so later enables load it without asking. If
+            // the dialog is cancelled, nothing is saved or loaded.
             GetData(FileBrowser.Result);
+            PlayerPrefs.SetString("XmlPath", FileBrowser.Result);
         }
     }
 

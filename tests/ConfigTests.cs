@@ -49,7 +49,14 @@ public class ConfigTests
     public void LoadAsksForTheFileThenRemembersIt()
     {
         using var run = new HostRun();
-        Assert.Contains("[dialog] load: Load XML File", Start(run));
+        File.WriteAllText("bad.xml", "not xml");
+        File.WriteAllText("robot.xml", Xml);
+        // Nothing runs while the dialog is open, and a file that fails to load is not remembered.
+        string dialog = "click AutoLayoutEditor SwapLayout\nframe 3\ndialog {0}\nframe 3";
+        string failed = run.Run("layout", string.Format(dialog, "bad.xml"));
+        Assert.DoesNotContain("NullReferenceException", failed);
+        Assert.Contains("XmlException", failed);
+        Assert.Contains("[dialog] load: Load XML File", run.Run("layout", string.Format(dialog, "robot.xml")));
         Assert.Equal(new[] { "Robot", "Motors", "LeftMotor", "RightMotor", "Sensors", "Imu" }, Nodes);
         Assert.Equal("Robot", Node("Robot").Name.text);
         Assert.Equal("//Node: LeftMotor\n//Attributes:\n\nport = 1\nreversed = false", Node("LeftMotor").Name.text);
@@ -89,6 +96,9 @@ public class ConfigTests
         Assert.Equal(new[] { "RightMotor" }, Node("Motors").Children.Select(c => c.NodeName));
         Assert.Equal("Status: Status:|Parent|\nNodeName: Name:|Robot|\nStatus: Status:|Child|\nNodeName: Name:|RightMotor|\n",
             run.More("print ContentPanel"));
+        // Of two same-named children only the one deleted goes.
+        run.More("frame\nclick ConfigBotEditor AddNode\nframe\nclick ConfigBotEditor AddNode\nframe\nclick NodeButton(Clone)#2 RemoveAtNode\nframe");
+        Assert.Equal(new[] { "RightMotor", "New_Node" }, Node("Motors").Children.Select(c => c.NodeName));
     }
 
     [Fact]
@@ -108,6 +118,15 @@ public class ConfigTests
         var added = Assert.Single(node.Children);
         Assert.Equal("//Node: New_Node\n//Attributes:\n", added.Name.text);
         Assert.Contains("NodeName: Name:|New_Node|", run.More("print ContentPanel"));
+
+        // A sibling's name keeps the sibling; a parent's new name reaches its children's parent row; the root takes a name.
+        var left = Node("LeftMotor");
+        run.More("type NewName LeftMotor\nclick ConfigBotEditor UpdateName NewName\nframe 100\n" + Look("Motors") + "type NewName Drives\n" +
+            "click ConfigBotEditor UpdateName NewName\nframe 100\nclick NodeButton(Clone)#1 RunAction\nframe 100\nclick NodeButton(Clone)#0 RunAction\nframe 100");
+        Assert.Equal(new[] { left, node }, Node("Drives").Children);
+        Reached(run, "Drives");
+        Assert.DoesNotContain("Exception", run.More(Look("Robot") + "type NewName Bot\nclick ConfigBotEditor UpdateName NewName\nframe 100"));
+        Reached(run, "Bot");
     }
 
     [Fact]
