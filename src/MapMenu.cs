@@ -196,7 +196,7 @@ public class MapMenu : MonoBehaviour
 		}
 
 
-		if (TXTPath.Length != 0)
+		if (FileBrowser.Success && TXTPath.Length != 0)
 		{
 
 

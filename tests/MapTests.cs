@@ -47,7 +47,9 @@ public class MapTests
     [Fact]
     public void NewFileSaveAsSaveAndQuitWriteTheRoute()
     {
-        using var run = Loaded(Square, out _, "click MapMenu CreateNewFile\nframe");
+        // A cancelled New File leaves the loaded file as it was.
+        using var run = Loaded(Square, out _, "click MapMenu CreateNewFile\nframe\ncancel\nframe\nclick MapMenu CreateNewFile\nframe");
+        Assert.Equal(Square, File.ReadAllText("route.txt"));
         Assert.Equal(0, Time.timeScale);
         run.More("dialog new\nframe\nclick MapMenu SaveAs\nframe\ndialog copy\nframe");
         Assert.Equal(Default, File.ReadAllText("new.txt"));
@@ -99,10 +101,10 @@ public class MapTests
     [Fact]
     public void TestRunDrivesTheDrawnRouteLegByLegAndStartsOver()
     {
-        // Steps of a tenth (their sums miss the totals): ten turning steps (none on the first), ten
-        // driving steps, and a frame to end the leg.
-        using var run = Loaded(Square, out _, "set FollowLine increments 10\nclick MapMenu TestRun");
-        var want = new[] { (11, new Vector3(3, 0), 0), (21, new Vector3(3, 3), 90), (21, new Vector3(6, 3), 0), (1, Vector3.zero, 0), (11, new Vector3(3, 0), 0) };
+        // Steps of a thirteenth (their sums miss the totals): 13 turning steps (none on the first),
+        // 13 driving steps, and a frame to end the leg.
+        using var run = Loaded(Square, out _, "set FollowLine increments 13\nclick MapMenu TestRun");
+        var want = new[] { (14, new Vector3(3, 0), 0), (27, new Vector3(3, 3), 90), (27, new Vector3(6, 3), 0), (1, Vector3.zero, 0), (14, new Vector3(3, 0), 0) };
         foreach (var (frames, at, angle) in want)
         {
             run.More("frame " + frames);
