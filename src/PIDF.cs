@@ -123,8 +123,8 @@ public class PIDF : MonoBehaviour
 
             Error = Pos - GoalPoint;
             totalE += Error * ChangeInTime;
-            // Accumulates the error less the goal, times the step; this feeds the D term.
-            ErrorTo += (Error - GoalPoint) * ChangeInTime;
+            // The error's change per second since the last step; this feeds the D term.
+            ErrorTo = (Error - PrevE) / ChangeInTime;
             double Result = (P * (Error)) + (I * totalE) + (D * ErrorTo);
 
 

@@ -84,11 +84,11 @@ public class PIDFMove : MonoBehaviour
 
 
     /// <summary>
-    /// True when the rounded |a| lies strictly within T of |v|.
+    /// True when the rounded |a| lies strictly within T of the rounded |v|.
     /// </summary>
     bool Inrange(double a, double v, double T)
     {
-        if (ABSValue(roundValue(a)) < ABSValue(v) + T && ABSValue(roundValue(a)) > ABSValue(v) - T)
+        if (ABSValue(roundValue(a)) < ABSValue(roundValue(v)) + T && ABSValue(roundValue(a)) > ABSValue(roundValue(v)) - T)
         {
             return true;
         }
@@ -106,8 +106,9 @@ public class PIDFMove : MonoBehaviour
             Target = Real;
         }
 
-        // Retries run with a much lower power cap than the first attempt.
+        // Retries run with a much lower power cap than the first attempt, the floor lowered to it.
         Limit = 0.12;
+        if (MinLimit > Limit) MinLimit = Limit;
         PerErrorTrack = 100000;
         totalE = 0;
         PrevE = 0;
@@ -147,8 +148,7 @@ public class PIDFMove : MonoBehaviour
 
 
 
-            // Results are held between MinLimit and Limit in size; with Limit below MinLimit,
-            // small outputs are pushed up past the cap.
+            // Results are held between MinLimit and Limit in size.
             if (Limit != 0)
             {
                 if (ABSValue(Result) > Limit)
@@ -250,6 +250,7 @@ public class PIDFMove : MonoBehaviour
         // distances.
         IsNegative = (Target < 0);
         Real = Target = ABSValue(Target);
+        elapsedTime = BeforeKill = 0;
 
 
         transform.position = Vector3.zero;
@@ -303,6 +304,7 @@ public class PIDFMove : MonoBehaviour
         {
             if (Inrange(ABSValue(transform.position.z), Target, 0.5) == true)
             {
+                bool wasDone = Done;
                 ResetVal(true);
 
 
@@ -312,7 +314,7 @@ public class PIDFMove : MonoBehaviour
                     Debug.Log("Time out");
                     setedup = false;
 
-                    if (Done == true)
+                    if (wasDone == true)
                     {
 
                         Debug.Log("At Target");

@@ -72,7 +72,7 @@ public class PIDFTurn : MonoBehaviour
 
     bool Inrange(double a, double v, double T)
     {
-        if (ABSValue(roundValue(a)) < ABSValue(v) + T && ABSValue(roundValue(a)) > ABSValue(v) - T) return true;
+        if (ABSValue(roundValue(a)) < ABSValue(roundValue(v)) + T && ABSValue(roundValue(a)) > ABSValue(roundValue(v)) - T) return true;
 
 
         return false;
@@ -219,6 +219,7 @@ public class PIDFTurn : MonoBehaviour
         // Sign is captured before Target is made positive, so direction lives only in IsNegative
         // from here on.
         IsNegative = Target < 0;
+        elapsedTime = BeforeKill = 0;
        
 
         // Real keeps the full magnitude; the controller first aims at 80% of it, e.g. 90 becomes
@@ -277,6 +278,7 @@ public class PIDFTurn : MonoBehaviour
             if (Inrange(Mathf.Min((float)ABSValue(transform.localEulerAngles.y), (float)ABSValue(transform.localEulerAngles.y - 360)), Target, .5))
             {
 
+                bool wasDone = Done;
                 ResetVal(true);
 
 
@@ -287,7 +289,7 @@ public class PIDFTurn : MonoBehaviour
 
                     Debug.Log("Time out");
                     setedup = false;
-                    if (Done)
+                    if (wasDone)
                     {
                         Debug.Log("At Target");
                     }

@@ -31,6 +31,8 @@ frame
 print PIDF Pos");
         Assert.Equal("PIDF.Pos = -3.004", output.Trim());
         Assert.Equal("PIDF.Pos = 7.0097", run.More("set PIDF GoalPoint 7\nframe\nprint PIDF Pos").Trim());
+        // D acts on the error's change per step, so the loop still settles on the goal.
+        Assert.Equal("PIDF.Pos = 7.0115", run.More("set PIDF D -0.05\nframe\nprint PIDF Pos").Trim());
     }
 
     [Fact]
@@ -59,11 +61,15 @@ print PIDF Pos");
 
         lines = Lines(run.More("frame 400"));
         Assert.InRange(FinalBeforeFinished(lines), 4.5f, 5.5f);
-        Assert.Equal(new[] { "Finished!", "Move Again", "Time out", "Not at Target" }, lines.SkipWhile(l => l != "Finished!").Take(4));
+        Assert.Equal(new[] { "Finished!", "Move Again", "Time out", "At Target" }, lines.SkipWhile(l => l != "Finished!").Take(4));
 
         Assert.Equal("PIDFMove.position = (0, 0, 0)", run.More("set PIDFMove ResetPos true\nframe\nprint PIDFMove position").Trim());
-        // A second run starts with the retry's reset.
-        Assert.Equal("Move Again", Lines(run.More("set PIDFMove Target 3\nset PIDFMove MoveNow true\nframe"))[0]);
+        // A second run starts with the retry's reset and steps at once; outputs under the retry's power cap are
+        // not raised past it, and a target half way between whole units is reached.
+        lines = Lines(run.More("set PIDFMove P 0.02\nset PIDFMove D 0\nset PIDFMove Target 3.5\nset PIDFMove MoveNow true\nframe 700"));
+        Assert.Equal(new[] { "Move Again", "Turning: -0.12 :: PerErrorTrack: 3.5" }, lines.Take(2));
+        Assert.All(lines.Where(l => l.StartsWith("Turning")), l => Assert.StartsWith("Turning: -0.12 ", l));
+        Assert.InRange(FinalBeforeFinished(lines), 3f, 4f);
     }
 
     [Fact]
@@ -83,8 +89,13 @@ print PIDF Pos");
         var lines = Lines(run.Run("pid", "set PIDFTurn Target 30\nset PIDFTurn TurnNow true\nframe 200"));
         Assert.StartsWith("Turning: -0.5 :: PerErrorTrack: 24", lines[0]);
         Assert.InRange(FinalBeforeFinished(lines), 29.5f, 30.5f);
-        Assert.Equal(new[] { "Finished!", "Turn Again", "Time out", "Not at Target" }, lines.SkipWhile(l => l != "Finished!"));
-        Assert.Equal("Turn Again", Lines(run.More("set PIDFTurn Target 30\nset PIDFTurn TurnNow true\nframe"))[0]);
+        Assert.Equal(new[] { "Finished!", "Turn Again", "Time out", "At Target" }, lines.SkipWhile(l => l != "Finished!"));
+        // A second turn starts its clock afresh: after the reset, a step toward 80% of the target (24.24, from 21.64),
+        // and a target off whole degrees is settled on.
+        lines = Lines(run.More("set PIDFTurn Target 30.3\nset PIDFTurn TurnNow true\nframe 100"));
+        Assert.Equal("Turn Again", lines[0]);
+        Assert.StartsWith("Turning: -0.45 :: PerErrorTrack: 2.59", lines[1]);
+        Assert.Equal(new[] { "Time out", "At Target" }, lines.TakeLast(2));
     }
 
     [Theory]
