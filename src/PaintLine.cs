@@ -679,13 +679,22 @@ public class PaintLine : MonoBehaviour
     private ftp FTPClient;
 
     /// <summary>
+    /// Set by UploadOutput when it has to save first
+    /// </summary>
+    private bool UploadAfterSave;
+
+    /// <summary>
     /// Send the Line Data via FTP
     /// </summary>
     public void UploadOutput()
     {
-        // If we don't have a last save, then save first
+        // If we don't have a last save, then save first; SaveFile uploads once it is written
         if (!PlayerPrefs.HasKey("LastSave"))
+        {
+            UploadAfterSave = true;
             SaveData();
+            return;
+        }
         
         // Get File Name of what we want to upload
         string FileName = "";
@@ -757,6 +766,10 @@ public class PaintLine : MonoBehaviour
     /// <returns>IEnumerator to the Save Screen</returns>
     IEnumerator SaveFile()
     {
+        // This save uploads too if UploadOutput asked for it
+        bool Upload = UploadAfterSave;
+        UploadAfterSave = false;
+
         // Empty path means no directory, Save Dialog
         yield return SimpleFileBrowser.FileBrowser.WaitForSaveDialog(false, "", "Save Path", "Save");
 
@@ -768,6 +781,10 @@ public class PaintLine : MonoBehaviour
 
             // Save in Prefs as Auto Save path
             PlayerPrefs.SetString("AutoSave", SimpleFileBrowser.FileBrowser.Result);
+
+            // Upload the file just written
+            if (Upload)
+                UploadOutput();
         }
     }
 
@@ -1198,7 +1215,7 @@ public class PaintLine : MonoBehaviour
         Line.positionCount = SimLines.Count + RequiredPoints.Count;
         
         // Check Direction
-        if (Vector3.Distance(SimLines[SimLines.Count - 1], LinePoints[0]) < Vector3.Distance(SimLines[0], LinePoints[0]))
+        if (SimLines.Count > 0 && Vector3.Distance(SimLines[SimLines.Count - 1], LinePoints[0]) < Vector3.Distance(SimLines[0], LinePoints[0]))
             SimLines.Reverse();
         
         // Set positions
@@ -1306,7 +1323,8 @@ public class PaintLine : MonoBehaviour
         }
 
         // Add Last point
-        ComplicatedPoints.Add(LinePoints[LinePoints.Length - 1]);
+        if (LinePoints.Length > 0)
+            ComplicatedPoints.Add(LinePoints[LinePoints.Length - 1]);
 
         // Set pos
         Line.positionCount = ComplicatedPoints.Count;
@@ -1361,7 +1379,7 @@ public class PaintLine : MonoBehaviour
         Line.positionCount = SimLines.Count + RequiredPoints.Count;
         
         // Check Direction
-        if (Vector3.Distance(SimLines[SimLines.Count - 1], LinePoints[0]) < Vector3.Distance(SimLines[0], LinePoints[0]))
+        if (SimLines.Count > 0 && Vector3.Distance(SimLines[SimLines.Count - 1], LinePoints[0]) < Vector3.Distance(SimLines[0], LinePoints[0]))
             SimLines.Reverse();
         
         // Set Points

@@ -133,6 +133,9 @@ public class PaintTests
         p = Points();
         Assert.True(p.Length > 2 && p.Length != 11, "smoothed at the release");
         Near(2, 0, 0, p[^1]);
+        // every point erased, then released: nothing left to smooth
+        Assert.DoesNotContain("Exception", run.More("click PaintLine SetMode 1\nscroll 4\n" + At(1, 0) + "down Mouse0\nframe 40\nup Mouse0\nframe"));
+        Assert.Empty(Points());
     }
 
     /// <summary>The arc, held still for two more frames at its start (points stack there), 0.02 at point 2, 0.01 at point 3.</summary>
@@ -212,10 +215,13 @@ public class PaintTests
     {
         using var ftp = new FtpServer();
         using var run = new HostRun();
-        run.Run("paint", "scroll 0.5\n" + Stroke(Arc) + $"type IP {ftp.Address}\ntype User {FtpServer.User}\ntype Pass {FtpServer.Pass}\n"
-            + "click PaintLine SetIP IP\nclick PaintLine SetUser User\nclick PaintLine SetPass Pass\n"
-            + "click PaintLine SaveData\ndialog route\nframe\ndown LeftControl\n" + Keys("B"));
+        string setup = "scroll 0.5\n" + Stroke(Arc) + $"type IP {ftp.Address}\ntype User {FtpServer.User}\ntype Pass {FtpServer.Pass}\n"
+            + "click PaintLine SetIP IP\nclick PaintLine SetUser User\nclick PaintLine SetPass Pass\n";
+        run.Run("paint", setup + "click PaintLine SaveData\ndialog route\nframe\ndown LeftControl\n" + Keys("B"));
         Assert.Equal(File.ReadAllBytes(System.IO.Path.Combine(run.Dir, "route.txt")), File.ReadAllBytes(System.IO.Path.Combine(ftp.Dir, "route")));
+        // no save yet in this session: the upload waits for the save it asks for
+        run.Run("paint", setup + "down LeftControl\n" + Keys("B") + "up LeftControl\ndialog first\nframe");
+        Assert.Equal(File.ReadAllBytes(System.IO.Path.Combine(run.Dir, "first.txt")), File.ReadAllBytes(System.IO.Path.Combine(ftp.Dir, "first")));
     }
 
     [Fact]
