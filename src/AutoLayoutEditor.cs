@@ -183,21 +183,21 @@ public class AutoLayoutEditor : MonoBehaviour
     /// </summary>
     string CombineAll()
     {
-        string a = "";
-        int b = 0;
+        string Output = "";
+        int Total = 0;
         for (int i = 0; i < Parts.Count; i++)
         {
-            b += Parts[i].TotalPoints;
+            Total += Parts[i].TotalPoints;
         }
 
-        Debug.Log(b);
-        a += b + "\n";
+        Debug.Log(Total);
+        Output += Total + "\n";
         for (int i = 0; i < Parts.Count; i++)
         {
-            a += Parts[i].OutPutLines;
+            Output += Parts[i].OutPutLines;
         }
 
-        return a;
+        return Output;
     }
     
     /// <summary>
@@ -206,13 +206,13 @@ public class AutoLayoutEditor : MonoBehaviour
     /// </summary>
     string SaveOutputLines()
     {
-        string a = "";
-        a += Parts.Count+"\n";
+        string Output = "";
+        Output += Parts.Count+"\n";
         for (int i = 0; i < Parts.Count; i++)
         {
-            a += Parts[i].SaveLines;
+            Output += Parts[i].SaveLines;
         }
-        return a;
+        return Output;
     }
 
     public void ChangeWidth(InputField InputTXT)
@@ -624,22 +624,22 @@ public class AutoLayoutEditor : MonoBehaviour
             
             // Each part block is: point count, type, spacing, then four values per point (x, y,
             // and two more), so it spans count*4+3 lines; e.g. 2 points take 11 lines.
-            int Index = int.Parse(Lines[0]);
-            int Point = 1;
-            for (int i = 0; i < Index; i++)
+            int PartCount = int.Parse(Lines[0]);
+            int Block = 1;
+            for (int i = 0; i < PartCount; i++)
             {
-                float Type = float.Parse(Lines[Point + 1]);
-                float Tolearance = float.Parse(Lines[Point + 2]);
-                float PointCount = float.Parse(Lines[Point]);
-                float pointCount = PointCount * 4 + 3;
+                float Type = float.Parse(Lines[Block + 1]);
+                float Tolearance = float.Parse(Lines[Block + 2]);
+                float PointCount = float.Parse(Lines[Block]);
+                float BlockLines = PointCount * 4 + 3;
                 List<Vector4> Points = new List<Vector4>();
                 List<Vector3> AutoPoints = new List<Vector3>();
                 for (int j = 0; j < PointCount * 4; j+=4)
                 {
-                    float X = float.Parse(Lines[Point + 3 + j]);
-                    float Y = float.Parse(Lines[Point + 3 + j + 1]);
-                    float B = float.Parse(Lines[Point + 3 + j + 2]);
-                    float R = float.Parse(Lines[Point + 3 + j + 3]);
+                    float X = float.Parse(Lines[Block + 3 + j]);
+                    float Y = float.Parse(Lines[Block + 3 + j + 1]);
+                    float B = float.Parse(Lines[Block + 3 + j + 2]);
+                    float R = float.Parse(Lines[Block + 3 + j + 3]);
                     Points.Add(new Vector4(X, Y, B, R));
                     AutoPoints.Add(new Vector3(X,Y,0));
                 }
@@ -667,7 +667,7 @@ public class AutoLayoutEditor : MonoBehaviour
                 
                 // Moves to the next block; a file whose counts don't match its lines throws here
                 // or on parsing.
-                Point += (int)pointCount;
+                Block += (int)BlockLines;
             }
 
         }
@@ -690,22 +690,22 @@ public class AutoLayoutEditor : MonoBehaviour
 
             Parts.Clear();
             
-            int Index = int.Parse(Lines[0]);
-            int Point = 1;
-            for (int i = 0; i < Index; i++)
+            int PartCount = int.Parse(Lines[0]);
+            int Block = 1;
+            for (int i = 0; i < PartCount; i++)
             {
-                float Type = float.Parse(Lines[Point + 1]);
-                float Tolearance = float.Parse(Lines[Point + 2]);
-                float PointCount = float.Parse(Lines[Point]);
-                float pointCount = PointCount * 4 + 3;
+                float Type = float.Parse(Lines[Block + 1]);
+                float Tolearance = float.Parse(Lines[Block + 2]);
+                float PointCount = float.Parse(Lines[Block]);
+                float BlockLines = PointCount * 4 + 3;
                 List<Vector4> Points = new List<Vector4>();
                 List<Vector3> AutoPoints = new List<Vector3>();
                 for (int j = 0; j < PointCount * 4; j+=4)
                 {
-                    float X = float.Parse(Lines[Point + 3 + j]);
-                    float Y = float.Parse(Lines[Point + 3 + j + 1]);
-                    float B = float.Parse(Lines[Point + 3 + j + 2]);
-                    float R = float.Parse(Lines[Point + 3 + j + 3]);
+                    float X = float.Parse(Lines[Block + 3 + j]);
+                    float Y = float.Parse(Lines[Block + 3 + j + 1]);
+                    float B = float.Parse(Lines[Block + 3 + j + 2]);
+                    float R = float.Parse(Lines[Block + 3 + j + 3]);
                     Points.Add(new Vector4(X, Y, B, R));
                     AutoPoints.Add(new Vector3(X,Y,0));
                     
@@ -727,7 +727,7 @@ public class AutoLayoutEditor : MonoBehaviour
                     Parts.Add(Temp);
                 }
 
-                Point += (int) pointCount;
+                Block += (int) BlockLines;
             }
 
         }
@@ -818,8 +818,7 @@ public class AutoLayoutEditor : MonoBehaviour
 
         } else if (ActivePart == Parts.Count-1)
         {
-            Vector3 a = Parts[ActivePart - 1].EndPoint;
-            Parts.Add(Instantiate(CurvePath, a, Quaternion.identity).GetComponent<PathCreator>());
+            Parts.Add(Instantiate(CurvePath, Parts[ActivePart - 1].EndPoint, Quaternion.identity).GetComponent<PathCreator>());
         }
         else if (ActivePart > 0 && ActivePart<Parts.Count-1)
         {
@@ -843,8 +842,7 @@ public class AutoLayoutEditor : MonoBehaviour
 
         } else if (ActivePart == Parts.Count-1)
         {
-            Vector3 a = Parts[ActivePart - 1].EndPoint;
-            Parts.Add(Instantiate(LinePath, a, Quaternion.identity).GetComponent<PathCurve>());
+            Parts.Add(Instantiate(LinePath, Parts[ActivePart - 1].EndPoint, Quaternion.identity).GetComponent<PathCurve>());
         }
         else if (ActivePart > 0 && ActivePart<Parts.Count-1)
         {

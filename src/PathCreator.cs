@@ -117,29 +117,27 @@ public class PathCreator : AutoPart
         if (Index != ParentEditor.Parts.Count - 1)
         {
             
-            Vector2 LineRound = path[path.NumPoints - 1] - path[path.NumPoints - 2];
-            Vector2 LineDant = LineRound / LineRound.magnitude;
+            Vector2 LastLeg = path[path.NumPoints - 1] - path[path.NumPoints - 2];
+            Vector2 EndDirection = LastLeg / LastLeg.magnitude;
 
-            Vector2 Poss = path[path.NumPoints - 1];
+            Vector2 Handle = path[path.NumPoints - 1];
             if (ParentEditor.Parts[Index + 1].Type == AutoType.Curve)
             {
-                var o = 3f;
                 // For a following curve, the handle sits 3 units past the last anchor, converted
                 // into that part's frame by removing this transform.
-                Poss += LineDant * o - new Vector2(transform.position.x, transform.position.y);
+                Handle += EndDirection * 3f - new Vector2(transform.position.x, transform.position.y);
             
             
-                ((PathCreator) ParentEditor.Parts[Index + 1]).path.MovePoint(1,Poss);
+                ((PathCreator) ParentEditor.Parts[Index + 1]).path.MovePoint(1,Handle);
             }
             
             else if (ParentEditor.Parts[Index+1].Type == AutoType.Line)
             {
-                var o = 1f;
-                Poss -= LineDant * o + new Vector2(transform.position.x, transform.position.y);
-                PathCurve Pcr = (PathCurve) ParentEditor.Parts[Index + 1];
-                var Vects = (Vector2) Pcr.transform.position;
+                Handle -= EndDirection + new Vector2(transform.position.x, transform.position.y);
+                PathCurve NextLine = (PathCurve) ParentEditor.Parts[Index + 1];
+                var NextStart = (Vector2) NextLine.transform.position;
                 
-                Pcr.Waypoints[1] = Vects - Poss;
+                NextLine.Waypoints[1] = NextStart - Handle;
             }
         }
         
@@ -159,18 +157,18 @@ public class PathCreator : AutoPart
             // With control points hidden, only anchors can be dragged.
             if (i % 3 == 0 || displayControlPoints) {
 
-                Vector3 T = new Vector3(path[i].x,path[i].y,0);
-                Vector3 tar = T;
+                Vector3 Point = new Vector3(path[i].x,path[i].y,0);
+                Vector3 tar = Point;
                 if (Input.GetMouseButton(0))
                 {
                     if (i % 3 == 0)
                     {
                         // Pick radius is 1.5 times the diameter: 0.15 for the default 0.1 anchor.
-                        if (Vector3.Distance(MousePos, T) < anchorDiameter * 1.5f)
+                        if (Vector3.Distance(MousePos, Point) < anchorDiameter * 1.5f)
                         {
                             tar = MousePos;
                         }
-                    } else if (Vector3.Distance(MousePos, T) < controlDiameter * 1.5f)
+                    } else if (Vector3.Distance(MousePos, Point) < controlDiameter * 1.5f)
                     {
                         tar = MousePos;
                     }
@@ -192,9 +190,9 @@ public class PathCreator : AutoPart
     void OnDrawGizmos()
     {
         Gizmos.color = Color.red;
-        Vector2 LineRound = path[path.NumPoints - 1] - path[path.NumPoints - 2];
-        Vector2 LineDant = LineRound / LineRound.magnitude;
-        Gizmos.DrawSphere((Vector2)path[path.NumPoints-1] + LineDant - new Vector2(transform.position.x,transform.position.y), .5f);
+        Vector2 LastLeg = path[path.NumPoints - 1] - path[path.NumPoints - 2];
+        Vector2 EndDirection = LastLeg / LastLeg.magnitude;
+        Gizmos.DrawSphere((Vector2)path[path.NumPoints-1] + EndDirection - new Vector2(transform.position.x,transform.position.y), .5f);
     }
 
     // User Input
@@ -209,8 +207,8 @@ public class PathCreator : AutoPart
         {
             if (ParentEditor.Parts[Index - 1].Type == AutoType.Line)
             {
-                PathCurve pathc = (PathCurve) ParentEditor.Parts[Index - 1];
-                ParentEditor.LastActl.text = "Last Act: " + pathc.Waypoints[pathc.Waypoints.Length - 1].z;
+                PathCurve PreviousLine = (PathCurve) ParentEditor.Parts[Index - 1];
+                ParentEditor.LastActl.text = "Last Act: " + PreviousLine.Waypoints[PreviousLine.Waypoints.Length - 1].z;
             }
             else
             {

@@ -16,7 +16,7 @@ public class PathCurve : AutoPart
 
 
     public Material TrailColor;
-    Vector3[] Temp;
+    Vector3[] WorldPoints;
 
     [Range(0,4)]
     [SerializeField]
@@ -451,8 +451,8 @@ public class PathCurve : AutoPart
         }
 
 
-        Temp = new Vector3[Waypoints.Length];
-        Vector3[] TempPos = new Vector3[Waypoints.Length];
+        WorldPoints = new Vector3[Waypoints.Length];
+        Vector3[] MarkerPoints = new Vector3[Waypoints.Length];
 
 
 
@@ -466,15 +466,15 @@ public class PathCurve : AutoPart
             }
 
             if(Trans == true)
-                TempPos[i] = Waypoints[i] + new Vector4(transform.position.x, transform.position.y, 0, 0);
+                MarkerPoints[i] = Waypoints[i] + new Vector4(transform.position.x, transform.position.y, 0, 0);
             else
-                TempPos[i] = Waypoints[i];
+                MarkerPoints[i] = Waypoints[i];
 
 
-            // Temp is always in world space with z cleared; TempPos keeps the action index in z
-            // for marker choice.
-            Temp[i] = Waypoints[i] + new Vector4(transform.position.x, transform.position.y, 0, 0);
-            Temp[i].z = 0;
+            // WorldPoints is always in world space with z cleared; MarkerPoints keeps the action
+            // index in z for marker choice.
+            WorldPoints[i] = Waypoints[i] + new Vector4(transform.position.x, transform.position.y, 0, 0);
+            WorldPoints[i].z = 0;
 
             
         }
@@ -485,20 +485,20 @@ public class PathCurve : AutoPart
 
 
 
-        // Needs at least two waypoints, as Temp[1] is read.
-        GameObject Marker2 = Instantiate(Marker[((int)TempPos[0].z) < Marker.Length ? ((int)TempPos[0].z) : 0], Temp[0], Quaternion.LookRotation(Temp[1] - Temp[0], -Vector3.forward));
+        // Needs at least two waypoints, as WorldPoints[1] is read.
+        GameObject FirstMarker = Instantiate(Marker[((int)MarkerPoints[0].z) < Marker.Length ? ((int)MarkerPoints[0].z) : 0], WorldPoints[0], Quaternion.LookRotation(WorldPoints[1] - WorldPoints[0], -Vector3.forward));
 
-        SpawnedMarkers.Add(Marker2);
-
-
-
-        LineRenderer line = Marker2.AddComponent<LineRenderer>();
+        SpawnedMarkers.Add(FirstMarker);
 
 
-        Marker2.GetComponent<PowerStatus>().PowerLevel = (int)Waypoints[0].w;
+
+        LineRenderer line = FirstMarker.AddComponent<LineRenderer>();
+
+
+        FirstMarker.GetComponent<PowerStatus>().PowerLevel = (int)Waypoints[0].w;
         // Markers are respawned every frame, so PowerStatus shows the level now: its own Update
         // would only run on the frame its marker is replaced.
-        Marker2.GetComponent<PowerStatus>().Update();
+        FirstMarker.GetComponent<PowerStatus>().Update();
 
 
         // Uses MidPoints from the previous call, since they are rebuilt further down; the point
@@ -526,12 +526,12 @@ public class PathCurve : AutoPart
             //this if funtion and everything inside for some reason that i dont understand is what is necessary in order to make it work.
             //its made it so that the markers point in the correct direction, if you take it out, it will get the distance between i-1 and i
             //per each marker, even if they arent supose to be working in that direction. in short, skip this and dont touch it.
-            GameObject User = Instantiate(Marker[((int)TempPos[i].z) < Marker.Length ? ((int)TempPos[i].z) : 0], Temp[i],Quaternion.LookRotation( (i > 2) ? ((Temp[i].x == Temp[LastVal].x || Temp[i].y == Temp[LastVal].y) ? ((Temp[i-1] - Temp[LastVal - 1])) :  (Temp[i] - Temp[LastVal])) : (Temp[i] - Temp[LastVal])  , -Vector3.forward));
+            GameObject NextMarker = Instantiate(Marker[((int)MarkerPoints[i].z) < Marker.Length ? ((int)MarkerPoints[i].z) : 0], WorldPoints[i],Quaternion.LookRotation( (i > 2) ? ((WorldPoints[i].x == WorldPoints[LastVal].x || WorldPoints[i].y == WorldPoints[LastVal].y) ? ((WorldPoints[i-1] - WorldPoints[LastVal - 1])) :  (WorldPoints[i] - WorldPoints[LastVal])) : (WorldPoints[i] - WorldPoints[LastVal])  , -Vector3.forward));
 
-            User.GetComponent<PowerStatus>().PowerLevel = (int)Waypoints[i].w;
-            User.GetComponent<PowerStatus>().Update();
+            NextMarker.GetComponent<PowerStatus>().PowerLevel = (int)Waypoints[i].w;
+            NextMarker.GetComponent<PowerStatus>().Update();
 
-            SpawnedMarkers.Add(User);
+            SpawnedMarkers.Add(NextMarker);
          
 
 
@@ -574,16 +574,16 @@ public class PathCurve : AutoPart
         }
 
 
-        List<Vector3> Temp2 = new List<Vector3>();
+        List<Vector3> Samples = new List<Vector3>();
 
 
 
 
 
         
-            Temp2.Add(Temp[0]);
+            Samples.Add(WorldPoints[0]);
 
-            for (int i = 1; i < Temp.Length; i++)
+            for (int i = 1; i < WorldPoints.Length; i++)
             {
 
 
@@ -594,30 +594,30 @@ public class PathCurve : AutoPart
 
                 // Each leg is cut into 2^Iterations equal pieces. For example Iterations 2 on a
                 // 4-unit leg gives 1-unit steps and 4 samples.
-                Vector3 OriginalLocations = (Temp[i] - Temp[i - 1]);
+                Vector3 Step = (WorldPoints[i] - WorldPoints[i - 1]);
 
 
-                float Mags = Vector3.Distance(Temp[i], Temp[i-1]);
+                float StepLength = Vector3.Distance(WorldPoints[i], WorldPoints[i-1]);
 
                 for (int j = 0; j < Iterations; j++)
                 {
-                    OriginalLocations /= 2;
-                    Mags /= 2;
+                    Step /= 2;
+                    StepLength /= 2;
                 }
 
-                Vector3 SplittedLocation = OriginalLocations + Temp[i - 1];
+                Vector3 SplittedLocation = Step + WorldPoints[i - 1];
 
-                for (float j = 0; j < (Vector3.Distance(Temp[i], Temp[i - 1]) / Mags); j++)
+                for (float j = 0; j < (Vector3.Distance(WorldPoints[i], WorldPoints[i - 1]) / StepLength); j++)
                 {
 
-                    Vector3 Temporary = SplittedLocation;
+                    Vector3 Sample = SplittedLocation;
 
                     // z tags a sample with the waypoint it is nearer: the first half of a leg
                     // belongs to i-1, the rest to i. CheckDistance reads this tag.
-                    Temporary.z = (j <= (Vector3.Distance(Temp[i], Temp[i - 1]) / Mags) / 2) ? i - 1 : i;
+                    Sample.z = (j <= (Vector3.Distance(WorldPoints[i], WorldPoints[i - 1]) / StepLength) / 2) ? i - 1 : i;
 
-                    Temp2.Add(Temporary);
-                    SplittedLocation += OriginalLocations;
+                    Samples.Add(Sample);
+                    SplittedLocation += Step;
 
 
 
@@ -631,7 +631,7 @@ public class PathCurve : AutoPart
         
 
 
-        MidPoints = Temp2.ToArray();
+        MidPoints = Samples.ToArray();
      
 
 
@@ -654,7 +654,7 @@ public class PathCurve : AutoPart
             Vector2 DirVal = (LastDiff / LastDiff.magnitude);
 
 
-            Vector2 Next = ((Vector2)((Vector3)Waypoints[Waypoints.Length - 1] + transform.position));
+            Vector2 Next = (Vector3)Waypoints[Waypoints.Length - 1] + transform.position;
 
             if (ParentEditor.Parts[Index + 1].Type == AutoType.Curve)
             {
@@ -665,19 +665,19 @@ public class PathCurve : AutoPart
             {
 
                 float MODIFIER = 1f;
-                Vector2 Calc = Next - (DirVal * MODIFIER);
+                Vector2 Behind = Next - (DirVal * MODIFIER);
 
 
 
-                PathCurve CurvePath = ((ParentEditor.Parts[Index + 1] as PathCurve));
+                PathCurve NextLine = ParentEditor.Parts[Index + 1] as PathCurve;
 
-                Vector2 NextPoint = ((Vector2)(CurvePath.transform.position));
+                Vector2 NextPoint = NextLine.transform.position;
 
 
 
                 // Writes the next line part's second point from its own origin to just behind this
                 // end, along the final direction.
-                CurvePath.Waypoints[1] = (Vector4)((NextPoint - Calc));
+                NextLine.Waypoints[1] = NextPoint - Behind;
 
 
             }
@@ -721,7 +721,7 @@ public class PathCurve : AutoPart
     /// </summary>
     float Angle3Points(Vector2 PointEnd1, Vector2 Vertex, Vector2 PointEnd2)
     {
-        return (float)(180.0f / Mathf.PI) * (Mathf.Atan2(PointEnd2.y - Vertex.y, PointEnd2.x - Vertex.x)
+        return (180.0f / Mathf.PI) * (Mathf.Atan2(PointEnd2.y - Vertex.y, PointEnd2.x - Vertex.x)
            - Mathf.Atan2(PointEnd1.y - Vertex.y, PointEnd1.x - Vertex.x));
     }
 
@@ -745,8 +745,7 @@ public class PathCurve : AutoPart
 
 
 
-            float TempDistStore = Vector2.Distance(new Vector2(Waypoints[i].x, Waypoints[i].y), new Vector2(Waypoints[i-1].x, Waypoints[i - 1].y));
-            TempDistances.Add(TempDistStore);
+            TempDistances.Add(Vector2.Distance(new Vector2(Waypoints[i].x, Waypoints[i].y), new Vector2(Waypoints[i-1].x, Waypoints[i - 1].y)));
           
 
         }
@@ -765,21 +764,21 @@ public class PathCurve : AutoPart
 
             // The z of GetAngles is the interior angle at the middle point; subtracting 180 turns
             // it into a deviation from straight, e.g. a 90° corner gives -90 and a straight run 0.
-            float temp = GetAngles((new Vector2(Waypoints[i - 1].x, Waypoints[i - 1].y)), ((new Vector2(Waypoints[i + 1].x, Waypoints[i + 1].y))), (new Vector2(Waypoints[i].x, Waypoints[i].y))).z * Mathf.Rad2Deg;
+            float Turn = GetAngles((new Vector2(Waypoints[i - 1].x, Waypoints[i - 1].y)), ((new Vector2(Waypoints[i + 1].x, Waypoints[i + 1].y))), (new Vector2(Waypoints[i].x, Waypoints[i].y))).z * Mathf.Rad2Deg;
 
 
 
           
 
-            temp = (temp) - 180;
+            Turn = (Turn) - 180;
 
            // The sign comes from which side of the incoming leg the next point lies.
-           temp *= FindDir(Waypoints[i], Waypoints[i-1], Waypoints[i+1]);
+           Turn *= FindDir(Waypoints[i], Waypoints[i-1], Waypoints[i+1]);
 
 
 
 
-            TempAngles.Add(temp);
+            TempAngles.Add(Turn);
         }
 
 
@@ -812,13 +811,13 @@ public class PathCurve : AutoPart
         float DistCA = Vector2.Distance(C, A);
 
 
-        float Calculation1 = (Mathf.Pow(DistCA, 2) + Mathf.Pow(DistAB, 2) - Mathf.Pow(DistBC, 2)) / (2 * DistCA * DistAB);
-        float Calculation2 = (Mathf.Pow(DistAB, 2) + Mathf.Pow(DistBC, 2) - Mathf.Pow(DistCA, 2)) / (2 * DistBC * DistAB);
-        float Calculation3 = (Mathf.Pow(DistCA, 2) + Mathf.Pow(DistBC, 2) - Mathf.Pow(DistAB, 2)) / (2 * DistCA * DistBC);
+        float CosA = (Mathf.Pow(DistCA, 2) + Mathf.Pow(DistAB, 2) - Mathf.Pow(DistBC, 2)) / (2 * DistCA * DistAB);
+        float CosB = (Mathf.Pow(DistAB, 2) + Mathf.Pow(DistBC, 2) - Mathf.Pow(DistCA, 2)) / (2 * DistBC * DistAB);
+        float CosC = (Mathf.Pow(DistCA, 2) + Mathf.Pow(DistBC, 2) - Mathf.Pow(DistAB, 2)) / (2 * DistCA * DistBC);
 
 
 
-        Angles = new Vector3(Mathf.Acos(Calculation1), Mathf.Acos(Calculation2), Mathf.Acos(Calculation3));
+        Angles = new Vector3(Mathf.Acos(CosA), Mathf.Acos(CosB), Mathf.Acos(CosC));
 
         return Angles;
 
@@ -839,7 +838,6 @@ public class PathCurve : AutoPart
         int Dir = 0;
             
         Vector2 AB = A - B;
-        Vector2 NormalCalc = AB / AB.magnitude;
 
 
         Vector2 Perp = Vector2.Perpendicular(AB.normalized);

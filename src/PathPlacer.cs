@@ -23,7 +23,7 @@ public class PathPlacer : MonoBehaviour
     
     public Vector3 LastPoint = Vector3.zero;
     //recalculate
-    public void ReLine(Vector2 Transform)
+    public void ReLine(Vector2 Origin)
     {
         // Every old marker is destroyed first, so each call leaves exactly one marker per path
         // point.
@@ -65,15 +65,15 @@ public class PathPlacer : MonoBehaviour
             }
         }
 
-        path.Position = Transform;
+        path.Position = Origin;
         for (int i = 0; i < SpawnedPoints.Count; i++)
         {
             SpawnedPoints[i].transform.parent = transform;
-            // Markers spawn at path coordinates and are then shifted by -Transform; with Transform
+            // Markers spawn at path coordinates and are then shifted by -Origin; with Origin
             // (2,1), a point at (5,5) ends at (3,4).
-            SpawnedPoints[i].transform.position = new Vector3(SpawnedPoints[i].transform.position.x - Transform.x, SpawnedPoints[i].transform.position.y - Transform.y,0);
+            SpawnedPoints[i].transform.position = new Vector3(SpawnedPoints[i].transform.position.x - Origin.x, SpawnedPoints[i].transform.position.y - Origin.y,0);
         }
-        path.OffsetByCenter(Transform);
+        path.OffsetByCenter(Origin);
         
         CircleData();
     }
@@ -104,11 +104,11 @@ public class PathPlacer : MonoBehaviour
             {
                 if (i + 2 < EvenPoints.Length)
                 {
-                    CData C = findCircle(EvenPoints[i].x, EvenPoints[i].y, EvenPoints[i + 1].x, EvenPoints[i + 1].y, EvenPoints[i + 2].x, EvenPoints[i + 2].y);
+                    CData Circle = findCircle(EvenPoints[i].x, EvenPoints[i].y, EvenPoints[i + 1].x, EvenPoints[i + 1].y, EvenPoints[i + 2].x, EvenPoints[i + 2].y);
                     // The sign gives the turn direction from the center's side relative to the
                     // next point. The last arc has no i+3, so it uses the previous point with the
                     // sign negated; a lone arc has no previous point either and uses its middle one.
-                    CemiCurveData CurveData = new CemiCurveData(AngleFromCirclePoints(EvenPoints[i], EvenPoints[i + 2], (float) C.Radius) * ((i + 3 < EvenPoints.Length) ? Relative(EvenPoints[i], C.Center, EvenPoints[i + 3]) : (i > 0 ? -Relative(EvenPoints[i], C.Center, EvenPoints[i - 1]) : Relative(EvenPoints[i], C.Center, EvenPoints[i + 1]))), (float) C.Radius);
+                    CemiCurveData CurveData = new CemiCurveData(AngleFromCirclePoints(EvenPoints[i], EvenPoints[i + 2], (float) Circle.Radius) * ((i + 3 < EvenPoints.Length) ? Relative(EvenPoints[i], Circle.Center, EvenPoints[i + 3]) : (i > 0 ? -Relative(EvenPoints[i], Circle.Center, EvenPoints[i - 1]) : Relative(EvenPoints[i], Circle.Center, EvenPoints[i + 1]))), (float) Circle.Radius);
                     CurveData.SetPos(EvenPoints[i+2]);
                     Data.Add(CurveData);
 
@@ -128,11 +128,11 @@ public class PathPlacer : MonoBehaviour
     private float AngleFromCirclePoints(Vector2 P1, Vector2 P2, float Radius)
     {//reminder line //cos^{-1}((2r^2-x^2)/(2r^2))
         // Law of cosines on the isosceles triangle of two radii and chord d: cos θ =
-        // (2r²−d²)/(2r²). For r=1 and d=√2, cos is 0 and the result is 90; 57.29578 converts
+        // (2r²−d²)/(2r²). For r=1 and d=√2, cos is 0 and the result is 90; Mathf.Rad2Deg converts
         // radians to degrees.
         float Dist = Vector2.Distance(P1, P2);
         float Cos = ((2 * Mathf.Pow(Radius, 2) - Mathf.Abs(Mathf.Pow(Dist, 2))) / (2 * Mathf.Pow(Radius, 2)));
-        return (57.29578f) * Mathf.Acos(Cos);
+        return Mathf.Rad2Deg * Mathf.Acos(Cos);
     }
 
     private float Relative(Vector2 P1, Vector2 P2, Vector2 P3)
@@ -161,12 +161,12 @@ public class PathPlacer : MonoBehaviour
         float x31 = x3 - x1;
         float x21 = x2 - x1;
  
-        float sx13 = (float) (Mathf.Pow(x1, 2) - Mathf.Pow(x3, 2));
+        float sx13 = Mathf.Pow(x1, 2) - Mathf.Pow(x3, 2);
  
-        float sy13 = (float) (Mathf.Pow(y1, 2) - Mathf.Pow(y3, 2));
+        float sy13 = Mathf.Pow(y1, 2) - Mathf.Pow(y3, 2);
  
-        float sx21 = (float) (Mathf.Pow(x2, 2) - Mathf.Pow(x1, 2));
-        float sy21 = (float) (Mathf.Pow(y2, 2) - Mathf.Pow(y1, 2));
+        float sx21 = Mathf.Pow(x2, 2) - Mathf.Pow(x1, 2);
+        float sy21 = Mathf.Pow(y2, 2) - Mathf.Pow(y1, 2);
     
     
         float f = ((sx13) * (x12) + (sy13)
@@ -178,7 +178,7 @@ public class PathPlacer : MonoBehaviour
                 (sx21) * (y13) + (sy21) * (y13)) /
                 (2 * ((x31) * (y12) - (x21) * (y13)));
                 
-        float c = -(float) Mathf.Pow(x1, 2) - (float) Mathf.Pow(y1, 2) -
+        float c = -Mathf.Pow(x1, 2) - Mathf.Pow(y1, 2) -
             2 * g * x1 - 2 * f * y1;
  
         // eqn of circle be x^2 + y^2 + 2*g*x + 2*f*y + c = 0
@@ -187,9 +187,9 @@ public class PathPlacer : MonoBehaviour
         // r^2 = h^2 + k^2 - c
         float h = -g;
         float k = -f;
-        double sqr_of_r = h * h + k * k - c;
-        var radi = Mathf.Sqrt((float) sqr_of_r);
-        return new CData(new Vector2(h,k),radi);
+        float sqr_of_r = h * h + k * k - c;
+        var radius = Mathf.Sqrt(sqr_of_r);
+        return new CData(new Vector2(h,k),radius);
 
     }
 }
