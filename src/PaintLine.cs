@@ -964,7 +964,7 @@ public class PaintLine : MonoBehaviour
                 CData CircleData = findCircle(Points[v].x, Points[v].y, Points[v + 1].x, Points[v + 1].y, Points[v + 2].x, Points[v + 2].y);
 
                 // Get Angle
-                CemiCurveData Temp = new CemiCurveData((AngleFromCirclePoints(Points[v], Points[v + 2], (float)CircleData.Radius) *
+                CemiCurveData Arc = new CemiCurveData((AngleFromCirclePoints(Points[v], Points[v + 2], (float)CircleData.Radius) *
 
                 // Get Relative dir
                 // & Add Act amount
@@ -980,14 +980,14 @@ public class PaintLine : MonoBehaviour
                     float Angle1 = AngleFromCirclePoints(Points[v], Points[v + 1], (float)CircleData.Radius) * Relative(Points[v], CircleData.Center, Points[v + 3]);
                     float Angle2 = AngleFromCirclePoints(Points[v + 1], Points[v + 2], (float)CircleData.Radius) * Relative(Points[v], CircleData.Center, Points[v + 3]);
 
-                    CemiCurveData Temp1 = new CemiCurveData(Angle1, (float)CircleData.Radius, Points[v + 1].z);
-                    CemiCurveData Temp2 = new CemiCurveData(Angle2, (float)CircleData.Radius, Points[v + 2].z);
+                    CemiCurveData FirstHalf = new CemiCurveData(Angle1, (float)CircleData.Radius, Points[v + 1].z);
+                    CemiCurveData SecondHalf = new CemiCurveData(Angle2, (float)CircleData.Radius, Points[v + 2].z);
 
-                    Data.Add(Temp1);
-                    Data.Add(Temp2);
+                    Data.Add(FirstHalf);
+                    Data.Add(SecondHalf);
                 }
                 else
-                    Data.Add(Temp);
+                    Data.Add(Arc);
             }
         }
     }
@@ -1019,21 +1019,21 @@ public class PaintLine : MonoBehaviour
                     Relative(Points[v], CircleData.Center, Points[v + 3]);
 
                 // Add Data
-                CemiCurveData Temp = new CemiCurveData(Angle, (float)CircleData.Radius, Points[v + 2].z);
+                CemiCurveData Arc = new CemiCurveData(Angle, (float)CircleData.Radius, Points[v + 2].z);
 
                 if (Points[v + 1].z != 0)
                 {
                     float Angle1 = AngleFromCirclePoints(Points[v], Points[v + 1], (float)CircleData.Radius) * Relative(Points[v], CircleData.Center, Points[v + 3]);
                     float Angle2 = AngleFromCirclePoints(Points[v + 1], Points[v + 2], (float)CircleData.Radius) * Relative(Points[v], CircleData.Center, Points[v + 3]);
 
-                    CemiCurveData Temp1 = new CemiCurveData(Angle1, (float)CircleData.Radius, Points[v + 1].z);
-                    CemiCurveData Temp2 = new CemiCurveData(Angle2, (float)CircleData.Radius, Points[v + 2].z);
+                    CemiCurveData FirstHalf = new CemiCurveData(Angle1, (float)CircleData.Radius, Points[v + 1].z);
+                    CemiCurveData SecondHalf = new CemiCurveData(Angle2, (float)CircleData.Radius, Points[v + 2].z);
 
-                    Data.Add(Temp1);
-                    Data.Add(Temp2);
+                    Data.Add(FirstHalf);
+                    Data.Add(SecondHalf);
                 }
                 else
-                    Data.Add(Temp);
+                    Data.Add(Arc);
 
                 // Get Color
                 if (Angle > 0)
@@ -1103,7 +1103,7 @@ public class PaintLine : MonoBehaviour
         float val = (2 * Mathf.Pow(Radius, 2) - Mathf.Abs(Mathf.Pow(dist, 2))) / (2 * Mathf.Pow(Radius, 2));
         
         // Inverse Cos to get angle
-        return 57.29578f * Mathf.Acos(val);
+        return Mathf.Rad2Deg * Mathf.Acos(val);
     }
 
     /// <summary>
@@ -1151,13 +1151,13 @@ public class PaintLine : MonoBehaviour
         float x21 = x2 - x1;
 
         // x1^2 - x3^2
-        float sx13 = (float)(Mathf.Pow(x1, 2) - Mathf.Pow(x3, 2));
+        float sx13 = Mathf.Pow(x1, 2) - Mathf.Pow(x3, 2);
 
         // y1^2 - y3^2
-        float sy13 = (float)(Mathf.Pow(y1, 2) - Mathf.Pow(y3, 2));
+        float sy13 = Mathf.Pow(y1, 2) - Mathf.Pow(y3, 2);
 
-        float sx21 = (float)(Mathf.Pow(x2, 2) - Mathf.Pow(x1, 2));
-        float sy21 = (float)(Mathf.Pow(y2, 2) - Mathf.Pow(y1, 2));
+        float sx21 = Mathf.Pow(x2, 2) - Mathf.Pow(x1, 2);
+        float sy21 = Mathf.Pow(y2, 2) - Mathf.Pow(y1, 2);
 
         // Calculate
         float f = ((sx13) * (x12)
@@ -1173,7 +1173,7 @@ public class PaintLine : MonoBehaviour
 
         // c comes from requiring the first point to satisfy the circle equation once g and f are
         // known.
-        float c = -(float)Mathf.Pow(x1, 2) - (float)Mathf.Pow(y1, 2) - 2 * g * x1 - 2 * f * y1;
+        float c = -Mathf.Pow(x1, 2) - Mathf.Pow(y1, 2) - 2 * g * x1 - 2 * f * y1;
 
         // Calculate Pos
         float p = -g;
