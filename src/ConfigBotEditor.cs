@@ -109,40 +109,40 @@ public class ConfigBotEditor : MonoBehaviour
     /// Builds one object per child node under the parent's object, recursing as deep as the XML
     /// goes. Attr and Values are filled in step, so the same index names and values one attribute.
     /// </summary>
-    private void GetChildren(XmlNode root, GameObject Bot)
+    private void GetChildren(XmlNode Parent, GameObject ParentObject)
     {
-        for (int i = 0; i < root.ChildNodes.Count; i++)
+        for (int i = 0; i < Parent.ChildNodes.Count; i++)
         {
-            GameObject cat = Instantiate(Empty, Bot.transform);
+            GameObject Child = Instantiate(Empty, ParentObject.transform);
 
-            cat.name = root.ChildNodes[i].Name;
+            Child.name = Parent.ChildNodes[i].Name;
 
-            Bot.GetComponent<ConfigAttribute>().Children.Add(cat.GetComponent<ConfigAttribute>());
+            ParentObject.GetComponent<ConfigAttribute>().Children.Add(Child.GetComponent<ConfigAttribute>());
 
-            Att.Add(cat.GetComponent<ConfigAttribute>());
-            cat.GetComponent<ConfigAttribute>().NodeName = cat.name;
+            Att.Add(Child.GetComponent<ConfigAttribute>());
+            Child.GetComponent<ConfigAttribute>().NodeName = Child.name;
             // The parent is kept by name as well as by reference; the Comps choice in UpdateAtts
             // and the parent button match on this name.
-            cat.GetComponent<ConfigAttribute>().ParentNode = root.Name;
-            cat.GetComponent<ConfigAttribute>().ParentNodeAtts = Bot.GetComponent<ConfigAttribute>();
+            Child.GetComponent<ConfigAttribute>().ParentNode = Parent.Name;
+            Child.GetComponent<ConfigAttribute>().ParentNodeAtts = ParentObject.GetComponent<ConfigAttribute>();
 
-            cat.GetComponent<ConfigAttribute>().Name.text = "//Node: " + cat.name + "\n//Attributes:\n";
+            Child.GetComponent<ConfigAttribute>().Name.text = "//Node: " + Child.name + "\n//Attributes:\n";
 
             // System.Xml gives null Attributes for anything but elements, so only elements list
             // attributes or recurse.
-            if (root.ChildNodes[i].Attributes != null)
+            if (Parent.ChildNodes[i].Attributes != null)
             {
-                for (int j = 0; j < root.ChildNodes[i].Attributes.Count; j++)
+                for (int j = 0; j < Parent.ChildNodes[i].Attributes.Count; j++)
                 {
-                    cat.GetComponent<ConfigAttribute>().Attr.Add(root.ChildNodes[i].Attributes[j].Name);
-                    cat.GetComponent<ConfigAttribute>().Values.Add(root.ChildNodes[i].Attributes[j].Value);
-                    TextMeshProUGUI Texte1 = cat.GetComponent<ConfigAttribute>().Name;
-                    Texte1.text = Texte1.text + "\n" + root.ChildNodes[i].Attributes[j].Name + " = " + root.ChildNodes[i].Attributes[j].Value;
+                    Child.GetComponent<ConfigAttribute>().Attr.Add(Parent.ChildNodes[i].Attributes[j].Name);
+                    Child.GetComponent<ConfigAttribute>().Values.Add(Parent.ChildNodes[i].Attributes[j].Value);
+                    TextMeshProUGUI Label = Child.GetComponent<ConfigAttribute>().Name;
+                    Label.text = Label.text + "\n" + Parent.ChildNodes[i].Attributes[j].Name + " = " + Parent.ChildNodes[i].Attributes[j].Value;
                 }
 
-                if (root.ChildNodes[i].HasChildNodes && root.ChildNodes[i].NodeType != XmlNodeType.Text)
+                if (Parent.ChildNodes[i].HasChildNodes && Parent.ChildNodes[i].NodeType != XmlNodeType.Text)
                 {
-                    GetChildren(root.ChildNodes[i], cat);
+                    GetChildren(Parent.ChildNodes[i], Child);
                 }
             }
 
@@ -312,26 +312,26 @@ public class ConfigBotEditor : MonoBehaviour
                         NodeProfile.GetComponent<ButtonNodtAccess>().TargetS = CurrentNode.GetComponent<ConfigAttribute>().ParentNode;
                         for (int i = 1; i < CurrentNode.GetComponent<ConfigAttribute>().Children.Count + 1; i++)
                         {
-                            GameObject NodeProfile2 = Instantiate(NodeButton, ContentPanel.transform);
-                            NodeProfile2.transform.localPosition = new Vector2(0, i * spacing);
-                            NodeProfile2.GetComponent<ButtonNodtAccess>().Editorl = this;
-                            NodeProfile2.GetComponent<ButtonNodtAccess>().Node = CurrentNode.GetComponent<ConfigAttribute>().Children[i - 1];
-                            NodeProfile2.GetComponent<ButtonNodtAccess>().Status.text = "Status:|Child|";
-                            NodeProfile2.GetComponent<ButtonNodtAccess>().Name.text = "Name:|" + CurrentNode.GetComponent<ConfigAttribute>().Children[i - 1].NodeName + "|";
-                            NodeProfile2.GetComponent<ButtonNodtAccess>().TargetS = CurrentNode.GetComponent<ConfigAttribute>().Children[i - 1].NodeName;
+                            GameObject ChildProfile = Instantiate(NodeButton, ContentPanel.transform);
+                            ChildProfile.transform.localPosition = new Vector2(0, i * spacing);
+                            ChildProfile.GetComponent<ButtonNodtAccess>().Editorl = this;
+                            ChildProfile.GetComponent<ButtonNodtAccess>().Node = CurrentNode.GetComponent<ConfigAttribute>().Children[i - 1];
+                            ChildProfile.GetComponent<ButtonNodtAccess>().Status.text = "Status:|Child|";
+                            ChildProfile.GetComponent<ButtonNodtAccess>().Name.text = "Name:|" + CurrentNode.GetComponent<ConfigAttribute>().Children[i - 1].NodeName + "|";
+                            ChildProfile.GetComponent<ButtonNodtAccess>().TargetS = CurrentNode.GetComponent<ConfigAttribute>().Children[i - 1].NodeName;
                         }
 
                         for (int i = 0; i < CurrentNode.GetComponent<ConfigAttribute>().Attr.Count; i++)
                         {
-                            GameObject NodeProfileR = Instantiate(AttButton, ContentAttPanel.transform);
-                            NodeProfileR.transform.localPosition = new Vector2(0, i * AttSpacing);
-                            NodeProfileR.GetComponent<B>().Editorl = this;
-                            NodeProfileR.GetComponent<B>().Node = CurrentNode.GetComponent<ConfigAttribute>();
+                            GameObject AttProfile = Instantiate(AttButton, ContentAttPanel.transform);
+                            AttProfile.transform.localPosition = new Vector2(0, i * AttSpacing);
+                            AttProfile.GetComponent<B>().Editorl = this;
+                            AttProfile.GetComponent<B>().Node = CurrentNode.GetComponent<ConfigAttribute>();
                             // Index ties the button to one position in the parallel Attr/Values
                             // lists.
-                            NodeProfileR.GetComponent<B>().Index = i;
-                            NodeProfileR.GetComponent<B>().Att.text = "Attribute: " + CurrentNode.GetComponent<ConfigAttribute>().Attr[i];
-                            NodeProfileR.GetComponent<B>().Val.text = "Value: " + CurrentNode.GetComponent<ConfigAttribute>().Values[i];
+                            AttProfile.GetComponent<B>().Index = i;
+                            AttProfile.GetComponent<B>().Att.text = "Attribute: " + CurrentNode.GetComponent<ConfigAttribute>().Attr[i];
+                            AttProfile.GetComponent<B>().Val.text = "Value: " + CurrentNode.GetComponent<ConfigAttribute>().Values[i];
                         }
 
                         Target = null;
@@ -386,20 +386,20 @@ public class ConfigBotEditor : MonoBehaviour
     public void AddAttribute(ConfigAttribute Node)
     {
         // Read before the Add, so it equals the index the new attribute will take.
-        int IndexTab = Node.GetComponent<ConfigAttribute>().Attr.Count;
+        int IndexTab = Node.Attr.Count;
 
-        GameObject NodeProfileR = Instantiate(AttButton, ContentAttPanel.transform);
-        NodeProfileR.transform.localPosition = new Vector2(0, IndexTab * AttSpacing);
-        NodeProfileR.GetComponent<B>().Editorl = this;
-        NodeProfileR.GetComponent<B>().Node = Node.GetComponent<ConfigAttribute>();
-        NodeProfileR.GetComponent<B>().Index = IndexTab;
+        GameObject AttProfile = Instantiate(AttButton, ContentAttPanel.transform);
+        AttProfile.transform.localPosition = new Vector2(0, IndexTab * AttSpacing);
+        AttProfile.GetComponent<B>().Editorl = this;
+        AttProfile.GetComponent<B>().Node = Node;
+        AttProfile.GetComponent<B>().Index = IndexTab;
 
         // Both lists grow together with placeholder text so they stay the same length.
-        Node.GetComponent<ConfigAttribute>().Attr.Add("Empty");
-        Node.GetComponent<ConfigAttribute>().Values.Add("Empty");
+        Node.Attr.Add("Empty");
+        Node.Values.Add("Empty");
 
-        NodeProfileR.GetComponent<B>().Att.text = "Attribute: " + Node.GetComponent<ConfigAttribute>().Attr[Node.GetComponent<ConfigAttribute>().Attr.Count - 1];
-        NodeProfileR.GetComponent<B>().Val.text = "Value: " + Node.GetComponent<ConfigAttribute>().Values[Node.GetComponent<ConfigAttribute>().Values.Count - 1];
+        AttProfile.GetComponent<B>().Att.text = "Attribute: " + Node.Attr[Node.Attr.Count - 1];
+        AttProfile.GetComponent<B>().Val.text = "Value: " + Node.Values[Node.Values.Count - 1];
 
         UpdateTag(Node);
     }
@@ -427,13 +427,13 @@ public class ConfigBotEditor : MonoBehaviour
 
             for (int i = 0; i < CurrentNode.GetComponent<ConfigAttribute>().Attr.Count; i++)
             {
-                GameObject NodeProfileR = Instantiate(AttButton, ContentAttPanel.transform);
-                NodeProfileR.transform.localPosition = new Vector2(0, i * AttSpacing);
-                NodeProfileR.GetComponent<B>().Editorl = this;
-                NodeProfileR.GetComponent<B>().Node = CurrentNode.GetComponent<ConfigAttribute>();
-                NodeProfileR.GetComponent<B>().Index = i;
-                NodeProfileR.GetComponent<B>().Att.text = "Attribute: " + CurrentNode.GetComponent<ConfigAttribute>().Attr[i];
-                NodeProfileR.GetComponent<B>().Val.text = "Value: " + CurrentNode.GetComponent<ConfigAttribute>().Values[i];
+                GameObject AttProfile = Instantiate(AttButton, ContentAttPanel.transform);
+                AttProfile.transform.localPosition = new Vector2(0, i * AttSpacing);
+                AttProfile.GetComponent<B>().Editorl = this;
+                AttProfile.GetComponent<B>().Node = CurrentNode.GetComponent<ConfigAttribute>();
+                AttProfile.GetComponent<B>().Index = i;
+                AttProfile.GetComponent<B>().Att.text = "Attribute: " + CurrentNode.GetComponent<ConfigAttribute>().Attr[i];
+                AttProfile.GetComponent<B>().Val.text = "Value: " + CurrentNode.GetComponent<ConfigAttribute>().Values[i];
             }
             UpdateTag(Node);
         }
@@ -452,41 +452,41 @@ public class ConfigBotEditor : MonoBehaviour
         Node.Name.text = "//Node: " + Node.NodeName + "\n//Attributes:\n";
         for (int j = 0; j < Node.Attr.Count; j++)
         {
-            TextMeshProUGUI Texte1 = Node.Name;
-            Texte1.text = Texte1.text + "\n" + Node.Attr[j] + " = " + Node.Values[j];
+            TextMeshProUGUI Label = Node.Name;
+            Label.text = Label.text + "\n" + Node.Attr[j] + " = " + Node.Values[j];
         }
     }
 
     public void RemoveNode(ConfigAttribute Node)
     {
-        List<ConfigAttribute> Attrr = new List<ConfigAttribute>();
-        List<ConfigAttribute> Att2 = new List<ConfigAttribute>();
+        List<ConfigAttribute> Siblings = new List<ConfigAttribute>();
+        List<ConfigAttribute> Remaining = new List<ConfigAttribute>();
 
         for (int i = 0; i < Att.Count; i++)
         {
             if (Att[i] != Node)
             {
-                Att2.Add(Att[i]);
+                Remaining.Add(Att[i]);
             }
         }
 
         Att.Clear();
-        for (int i = 0; i < Att2.Count; i++)
+        for (int i = 0; i < Remaining.Count; i++)
         {
-            Att.Add(Att2[i]);
+            Att.Add(Remaining[i]);
         }
 
         for (int i = 0; i < Node.ParentNodeAtts.Children.Count; i++)
         {
             if (Node.ParentNodeAtts.Children[i] != Node)
             {
-                Attrr.Add(Node.ParentNodeAtts.Children[i]);
+                Siblings.Add(Node.ParentNodeAtts.Children[i]);
             }
         }
         Node.ParentNodeAtts.Children.Clear();
-        for (int i = 0; i < Attrr.Count; i++)
+        for (int i = 0; i < Siblings.Count; i++)
         {
-            Node.ParentNodeAtts.Children.Add(Attrr[i]);
+            Node.ParentNodeAtts.Children.Add(Siblings[i]);
         }
 
         // Destroy is deferred to the end of the frame, so the node is still valid while the panel
@@ -498,20 +498,20 @@ public class ConfigBotEditor : MonoBehaviour
 
     public void AddNode(ConfigAttribute Node)
     {
-        GameObject cat = Instantiate(Empty, Node.transform);
+        GameObject Child = Instantiate(Empty, Node.transform);
         // New nodes land at a random point inside the CubeSize sphere around the controller. They
         // start with no attributes and the name "New_Node".
-        cat.transform.position = Random.insideUnitSphere * CubeSize + ControllerO.transform.position;
-        Node.Children.Add(cat.GetComponent<ConfigAttribute>());
+        Child.transform.position = Random.insideUnitSphere * CubeSize + ControllerO.transform.position;
+        Node.Children.Add(Child.GetComponent<ConfigAttribute>());
 
-        cat.GetComponent<ConfigAttribute>().NodeName = "New_Node";
-        cat.GetComponent<ConfigAttribute>().ParentNode = Node.NodeName;
-        cat.GetComponent<ConfigAttribute>().ParentNodeAtts = Node.GetComponent<ConfigAttribute>();
+        Child.GetComponent<ConfigAttribute>().NodeName = "New_Node";
+        Child.GetComponent<ConfigAttribute>().ParentNode = Node.NodeName;
+        Child.GetComponent<ConfigAttribute>().ParentNodeAtts = Node;
 
-        cat.GetComponent<ConfigAttribute>().Name.text = "//Node: " + cat.GetComponent<ConfigAttribute>().NodeName + "\n//Attributes:\n";
+        Child.GetComponent<ConfigAttribute>().Name.text = "//Node: " + Child.GetComponent<ConfigAttribute>().NodeName + "\n//Attributes:\n";
 
         // Inserted just before its parent in Att, so Node must already be in the list.
-        Att.Insert(Att.IndexOf(Node), cat.GetComponent<ConfigAttribute>());
+        Att.Insert(Att.IndexOf(Node), Child.GetComponent<ConfigAttribute>());
 
         UpdateHeir();
 
@@ -538,13 +538,13 @@ public class ConfigBotEditor : MonoBehaviour
         NodeProfile.GetComponent<ButtonNodtAccess>().TargetS = CurrentNode.GetComponent<ConfigAttribute>().ParentNode;
         for (int i = 1; i < CurrentNode.GetComponent<ConfigAttribute>().Children.Count + 1; i++)
         {
-            GameObject NodeProfile2 = Instantiate(NodeButton, ContentPanel.transform);
-            NodeProfile2.transform.localPosition = new Vector2(0, i * spacing);
-            NodeProfile2.GetComponent<ButtonNodtAccess>().Editorl = this;
-            NodeProfile2.GetComponent<ButtonNodtAccess>().Node = CurrentNode.GetComponent<ConfigAttribute>().Children[i - 1];
-            NodeProfile2.GetComponent<ButtonNodtAccess>().Status.text = "Status:|Child|";
-            NodeProfile2.GetComponent<ButtonNodtAccess>().Name.text = "Name:|" + CurrentNode.GetComponent<ConfigAttribute>().Children[i - 1].NodeName + "|";
-            NodeProfile2.GetComponent<ButtonNodtAccess>().TargetS = CurrentNode.GetComponent<ConfigAttribute>().Children[i - 1].NodeName;
+            GameObject ChildProfile = Instantiate(NodeButton, ContentPanel.transform);
+            ChildProfile.transform.localPosition = new Vector2(0, i * spacing);
+            ChildProfile.GetComponent<ButtonNodtAccess>().Editorl = this;
+            ChildProfile.GetComponent<ButtonNodtAccess>().Node = CurrentNode.GetComponent<ConfigAttribute>().Children[i - 1];
+            ChildProfile.GetComponent<ButtonNodtAccess>().Status.text = "Status:|Child|";
+            ChildProfile.GetComponent<ButtonNodtAccess>().Name.text = "Name:|" + CurrentNode.GetComponent<ConfigAttribute>().Children[i - 1].NodeName + "|";
+            ChildProfile.GetComponent<ButtonNodtAccess>().TargetS = CurrentNode.GetComponent<ConfigAttribute>().Children[i - 1].NodeName;
         }
     }
 
@@ -568,10 +568,9 @@ public class ConfigBotEditor : MonoBehaviour
 
     public void Look(string Tar)
     {
-        string Tar2 = Tar;
         for (int i = 0; i < Att.Count; i++)
         {
-            if (Att[i].NodeName.Equals(Tar2))
+            if (Att[i].NodeName.Equals(Tar))
             {
                 Target = Att[i].transform.gameObject;
                 break;
