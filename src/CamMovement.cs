@@ -30,12 +30,11 @@ public class CamMovement : MonoBehaviour
                 Cam.transform.up * -Input.GetAxisRaw("Mouse Y") * Time.deltaTime * (Bias/2);
 
         }
-        Ray ray = camera.ScreenPointToRay(Input.mousePosition);
         // The scroll wheel zooms the orthographic view, ten times faster with Shift held than
         // without it, scaled by Bias and frame time.
-        float newPos = Bias * Input.GetAxis("Mouse ScrollWheel")*(Input.GetKey(KeyCode.LeftShift)?30:10) * Time.deltaTime;
+        float Zoom = Bias * Input.GetAxis("Mouse ScrollWheel")*(Input.GetKey(KeyCode.LeftShift)?30:10) * Time.deltaTime;
         // A perspective camera ignores zoom, so after the layout swap only panning applies.
         if (camera.orthographic)
-            camera.orthographicSize -= newPos;
+            camera.orthographicSize -= Zoom;
     }
 }

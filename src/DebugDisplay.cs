@@ -21,17 +21,17 @@ public class DebugDisplay : MonoBehaviour
 
 		Display.color = DebugDisplayManager.Font;
 
-		string temp = "";
+		string AllMessages = "";
 
 		// Concatenates every queued message; each already ends with a newline.
 		for (int i = 0; i < DebugDisplayManager.Messages.Count; i++)
 		{
 
-			temp += DebugDisplayManager.Messages[i];
+			AllMessages += DebugDisplayManager.Messages[i];
 
 		}
 
-		Display.text = temp;
+		Display.text = AllMessages;
 
 		// Drops the oldest message once per DisplayTime seconds, so the queue drains one at a
 		// time.

@@ -108,13 +108,13 @@ public class FollowLine : MonoBehaviour
             for (int i = 1; i < Path.Waypoints.Length; i++)
             {
 
-                GameObject User = Instantiate(Robot, Path.Waypoints[i-1], Quaternion.identity);
-                User.transform.parent = Parent.transform;
-                User.transform.rotation = Parent.transform.rotation;
+                GameObject Ghost = Instantiate(Robot, Path.Waypoints[i-1], Quaternion.identity);
+                Ghost.transform.parent = Parent.transform;
+                Ghost.transform.rotation = Parent.transform.rotation;
                    
-                User.transform.Rotate(new Vector3(0, 0, -Path.Angles[i - 1]));
+                Ghost.transform.Rotate(new Vector3(0, 0, -Path.Angles[i - 1]));
 
-                Parent = User;
+                Parent = Ghost;
 
             }
             // Cleared so the ghosts are spawned once per toggle rather than on every gizmo redraw.

@@ -115,17 +115,17 @@ public class MapMenu : MonoBehaviour
 
 		if(lines.Length != 0)
 		{
-			int Ind = int.Parse(lines[0]);
+			int Count = int.Parse(lines[0]);
 			List<Vector4> Points = new List<Vector4>();
 			// With N = 2 this reads lines 1-4 and 5-8, so start position starts at line N*4+1 = 9.
-			for (int i = 1; i < Ind * 4; i += 4)
+			for (int i = 1; i < Count * 4; i += 4)
 			{
 				Points.Add(new Vector4(float.Parse(lines[i]), float.Parse(lines[i + 1]), float.Parse(lines[i + 2]), float.Parse(lines[i + 3])));
 
 			}
 
-			StartPos = new Vector3(float.Parse(lines[Ind * 4 + 1]), float.Parse(lines[Ind * 4 + 2]));
-			Robot.BotSize = new Vector3(float.Parse(lines[Ind * 4 + 3]), float.Parse(lines[Ind * 4 + 4]), float.Parse(lines[Ind * 4 + 5]));
+			StartPos = new Vector3(float.Parse(lines[Count * 4 + 1]), float.Parse(lines[Count * 4 + 2]));
+			Robot.BotSize = new Vector3(float.Parse(lines[Count * 4 + 3]), float.Parse(lines[Count * 4 + 4]), float.Parse(lines[Count * 4 + 5]));
 
 			return Points.ToArray();
 		}
@@ -273,8 +273,8 @@ public class MapMenu : MonoBehaviour
 		}
 		Ray Dir = camera.ScreenPointToRay(Input.mousePosition);
 		// Holding left Shift makes the scroll zoom three times faster (30 versus 10).
-		float Smoth = Bias * Input.GetAxis("Mouse ScrollWheel") * ((Input.GetKey(KeyCode.LeftShift) ? 30 : 10)) * Time.deltaTime;
-		Cam.transform.parent.transform.Translate(Dir.direction * Smoth, Space.World);
+		float Zoom = Bias * Input.GetAxis("Mouse ScrollWheel") * ((Input.GetKey(KeyCode.LeftShift) ? 30 : 10)) * Time.deltaTime;
+		Cam.transform.parent.transform.Translate(Dir.direction * Zoom, Space.World);
 	}
 
 
@@ -318,17 +318,17 @@ public class MapMenu : MonoBehaviour
 	{
 
 
-		float temp = Threshold;
+		float SmallestValue = Threshold;
 		int closest = -1;
 
 		// Keeps the nearest midpoint under Threshold and returns the state stored in its z.
 		for (int i = 0; i < Path.MidPoints.Length; i++)
 		{
 			Vector2 NewPoint = new Vector2(Path.MidPoints[i].x, Path.MidPoints[i].y);
-			if (Vector3.Distance(NewPoint, CursorLoc) < temp)
+			if (Vector3.Distance(NewPoint, CursorLoc) < SmallestValue)
 			{
 				closest = i;
-				temp = Vector3.Distance(NewPoint, CursorLoc);
+				SmallestValue = Vector3.Distance(NewPoint, CursorLoc);
 			}
 		}
 
