@@ -67,7 +67,7 @@ public class PIDF : MonoBehaviour
 
     float PrevE;
 
-    float ErrorTo;
+    float ErrorChange;
     float Error;
 
 
@@ -109,7 +109,7 @@ public class PIDF : MonoBehaviour
 
         PrevE = 0;
 
-        ErrorTo = 0;
+        ErrorChange = 0;
         Error = 0;
 
 
@@ -124,8 +124,8 @@ public class PIDF : MonoBehaviour
             Error = Pos - GoalPoint;
             totalE += Error * ChangeInTime;
             // The error's change per second since the last step; this feeds the D term.
-            ErrorTo = (Error - PrevE) / ChangeInTime;
-            double Result = (P * (Error)) + (I * totalE) + (D * ErrorTo);
+            ErrorChange = (Error - PrevE) / ChangeInTime;
+            double Result = (P * (Error)) + (I * totalE) + (D * ErrorChange);
 
 
 

@@ -130,21 +130,21 @@ public class PIDFMove : MonoBehaviour
             Distance = ABSValue(transform.position.z);
             currentValue = (ABSValue(Distance));
 
-            double distance = (target - currentValue);
+            double E = (target - currentValue);
 
-            totalE += (distance * ChangeInTime);
+            totalE += (E * ChangeInTime);
 
 
             // F is added every step, so output is never zero even on target.
-            double Result = (P * (distance)) + (I * (totalE)) + (D * ((distance - PrevE) / ChangeInTime)) + F;
+            double Result = (P * (E)) + (I * (totalE)) + (D * ((E - PrevE) / ChangeInTime)) + F;
 
 
 
 
 
 
-            PrevE = distance;
-            PerErrorTrack = distance;
+            PrevE = E;
+            PerErrorTrack = E;
 
 
 
