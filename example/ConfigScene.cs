@@ -101,7 +101,7 @@ public static class ConfigScene
     static GameObject AttButtonPrefab()
     {
         var row = Scenes.Make("AttButton", null, typeof(RectTransform));
-        var b = row.AddComponent<B>();
+        var b = row.AddComponent<AttributeButton>();
         b.Att = Scenes.Text("Att", row.transform);
         b.Val = Scenes.Text("Val", row.transform);
         b.NewAtt = Scenes.Field("NewAtt", row.transform);

@@ -325,13 +325,13 @@ public class ConfigBotEditor : MonoBehaviour
                         {
                             GameObject AttProfile = Instantiate(AttButton, ContentAttPanel.transform);
                             AttProfile.transform.localPosition = new Vector2(0, i * AttSpacing);
-                            AttProfile.GetComponent<B>().Editorl = this;
-                            AttProfile.GetComponent<B>().Node = CurrentNode.GetComponent<ConfigAttribute>();
+                            AttProfile.GetComponent<AttributeButton>().Editorl = this;
+                            AttProfile.GetComponent<AttributeButton>().Node = CurrentNode.GetComponent<ConfigAttribute>();
                             // Index ties the button to one position in the parallel Attr/Values
                             // lists.
-                            AttProfile.GetComponent<B>().Index = i;
-                            AttProfile.GetComponent<B>().Att.text = "Attribute: " + CurrentNode.GetComponent<ConfigAttribute>().Attr[i];
-                            AttProfile.GetComponent<B>().Val.text = "Value: " + CurrentNode.GetComponent<ConfigAttribute>().Values[i];
+                            AttProfile.GetComponent<AttributeButton>().Index = i;
+                            AttProfile.GetComponent<AttributeButton>().Att.text = "Attribute: " + CurrentNode.GetComponent<ConfigAttribute>().Attr[i];
+                            AttProfile.GetComponent<AttributeButton>().Val.text = "Value: " + CurrentNode.GetComponent<ConfigAttribute>().Values[i];
                         }
 
                         Target = null;
@@ -390,16 +390,16 @@ public class ConfigBotEditor : MonoBehaviour
 
         GameObject AttProfile = Instantiate(AttButton, ContentAttPanel.transform);
         AttProfile.transform.localPosition = new Vector2(0, IndexTab * AttSpacing);
-        AttProfile.GetComponent<B>().Editorl = this;
-        AttProfile.GetComponent<B>().Node = Node;
-        AttProfile.GetComponent<B>().Index = IndexTab;
+        AttProfile.GetComponent<AttributeButton>().Editorl = this;
+        AttProfile.GetComponent<AttributeButton>().Node = Node;
+        AttProfile.GetComponent<AttributeButton>().Index = IndexTab;
 
         // Both lists grow together with placeholder text so they stay the same length.
         Node.Attr.Add("Empty");
         Node.Values.Add("Empty");
 
-        AttProfile.GetComponent<B>().Att.text = "Attribute: " + Node.Attr[Node.Attr.Count - 1];
-        AttProfile.GetComponent<B>().Val.text = "Value: " + Node.Values[Node.Values.Count - 1];
+        AttProfile.GetComponent<AttributeButton>().Att.text = "Attribute: " + Node.Attr[Node.Attr.Count - 1];
+        AttProfile.GetComponent<AttributeButton>().Val.text = "Value: " + Node.Values[Node.Values.Count - 1];
 
         UpdateTag(Node);
     }
@@ -429,11 +429,11 @@ public class ConfigBotEditor : MonoBehaviour
             {
                 GameObject AttProfile = Instantiate(AttButton, ContentAttPanel.transform);
                 AttProfile.transform.localPosition = new Vector2(0, i * AttSpacing);
-                AttProfile.GetComponent<B>().Editorl = this;
-                AttProfile.GetComponent<B>().Node = CurrentNode.GetComponent<ConfigAttribute>();
-                AttProfile.GetComponent<B>().Index = i;
-                AttProfile.GetComponent<B>().Att.text = "Attribute: " + CurrentNode.GetComponent<ConfigAttribute>().Attr[i];
-                AttProfile.GetComponent<B>().Val.text = "Value: " + CurrentNode.GetComponent<ConfigAttribute>().Values[i];
+                AttProfile.GetComponent<AttributeButton>().Editorl = this;
+                AttProfile.GetComponent<AttributeButton>().Node = CurrentNode.GetComponent<ConfigAttribute>();
+                AttProfile.GetComponent<AttributeButton>().Index = i;
+                AttProfile.GetComponent<AttributeButton>().Att.text = "Attribute: " + CurrentNode.GetComponent<ConfigAttribute>().Attr[i];
+                AttProfile.GetComponent<AttributeButton>().Val.text = "Value: " + CurrentNode.GetComponent<ConfigAttribute>().Values[i];
             }
             UpdateTag(Node);
         }

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 
-public class B : MonoBehaviour
+public class AttributeButton : MonoBehaviour
 {
     public ConfigBotEditor Editorl;
     public ConfigAttribute Node;
