@@ -57,7 +57,7 @@ public class PIDFMove : MonoBehaviour
     public bool MoveNow;
 
     public bool ResetPos;
-    bool setedup;
+    bool isSetUp;
 
     int doneOnce = 0;
 
@@ -312,7 +312,7 @@ public class PIDFMove : MonoBehaviour
                 {
 
                     Debug.Log("Time out");
-                    setedup = false;
+                    isSetUp = false;
 
                     if (wasDone == true)
                     {
@@ -355,9 +355,9 @@ public class PIDFMove : MonoBehaviour
     {
 
         // A run starts once per MoveNow press; a press during a run is cleared without effect.
-        if (MoveNow == true && setedup != true)
+        if (MoveNow == true && isSetUp != true)
         {
-            setedup = true;
+            isSetUp = true;
             Setup();
 
 
@@ -372,7 +372,7 @@ public class PIDFMove : MonoBehaviour
             doneOnce++;
 
         }
-        else if (MoveNow == true && setedup == true)
+        else if (MoveNow == true && isSetUp == true)
         {
             MoveNow = false;
         }
@@ -383,7 +383,7 @@ public class PIDFMove : MonoBehaviour
 
 
 
-        if (setedup == true )
+        if (isSetUp == true )
             Track();
 
 
@@ -391,7 +391,7 @@ public class PIDFMove : MonoBehaviour
 
         if (ResetPos == true)
         {
-            setedup = false;
+            isSetUp = false;
 
 
             Setup();

@@ -44,7 +44,7 @@ public class PIDFTurn : MonoBehaviour
 
     public bool TurnNow;
 
-    private bool setedup = false;
+    private bool isSetUp = false;
     int doneOnce = 0;
 
  
@@ -282,13 +282,13 @@ public class PIDFTurn : MonoBehaviour
                 ResetVal(true);
 
 
-                // A finer 0.1 tolerance decides the final stop; clearing setedup ends tracking
+                // A finer 0.1 tolerance decides the final stop; clearing isSetUp ends tracking
                 // until the next TurnNow.
                 if (Inrange(Mathf.Min((float)ABSValue(transform.localEulerAngles.y), (float)ABSValue(transform.localEulerAngles.y - 360)), Target, .1))
                 {
 
                     Debug.Log("Time out");
-                    setedup = false;
+                    isSetUp = false;
                     if (wasDone)
                     {
                         Debug.Log("At Target");
@@ -325,9 +325,9 @@ public class PIDFTurn : MonoBehaviour
     private void FixedUpdate()
     {
         // A TurnNow raised while a turn is running is cleared and ignored.
-        if(TurnNow && !setedup)
+        if(TurnNow && !isSetUp)
         {
-            setedup = true;
+            isSetUp = true;
             Setup();
             // Only repeat turns reset the error state; the first turn uses the field defaults.
             if (doneOnce > 0)
@@ -344,7 +344,7 @@ public class PIDFTurn : MonoBehaviour
             TurnNow = false;
         }
 
-        if (setedup )
+        if (isSetUp )
         {
             Track();
         }
