@@ -162,19 +162,19 @@ public class AutoLayoutEditor : MonoBehaviour
 
     private bool IsInBox(Vector3 Pos, Vector2 CornerLT, Vector2 CornerRB)
     {
-        bool a = false, b = false;
+        bool PastRB = false, BeforeLT = false;
         if (Pos.x > CornerRB.x && Pos.y > CornerRB.y)
         {
             Debug.Log("RB");
-            a = true;
+            PastRB = true;
         }
         if (Pos.x < CornerLT.x && Pos.y < CornerLT.y)
         {
             Debug.Log("LT");
-            b = true;
+            BeforeLT = true;
         }
 
-        return a && b;
+        return PastRB && BeforeLT;
     }
 
     /// <summary>
@@ -489,24 +489,24 @@ public class AutoLayoutEditor : MonoBehaviour
     /// A negative index deactivates every part and stops camera movement; an index past the end is
     /// clamped to the last part.
     /// </summary>
-    public void SetActivePath(int Path)
+    public void SetActivePath(int Index)
     {
-        if (Path > -1)
+        if (Index > -1)
         {
-            int Temp = Path;
-            if (Path >= Parts.Count)
+            int Clamped = Index;
+            if (Index >= Parts.Count)
             {
-                Temp = Parts.Count-1;
+                Clamped = Parts.Count-1;
             }
             for (int i = 0; i < Parts.Count; i++)
             {
                 Parts[i].IsActive = false;
             }
 
-            // Throws when Parts is empty, since Temp would be -1.
-            Parts[Temp].IsActive = true;
-            ActivePart = Temp;
-            if (Parts[Temp].Type == AutoPart.AutoType.Line)
+            // Throws when Parts is empty, since Clamped would be -1.
+            Parts[Clamped].IsActive = true;
+            ActivePart = Clamped;
+            if (Parts[Clamped].Type == AutoPart.AutoType.Line)
             {
                 TypePath.text = "<Line>";
                 LineHolder.SetActive(true);
@@ -646,22 +646,22 @@ public class AutoLayoutEditor : MonoBehaviour
 
                 if (Type == 0)
                 {
-                    PathCurve Temp = Instantiate(LinePath,transform.position,Quaternion.identity).GetComponent<PathCurve>();
-                    Temp.Waypoints = Points.ToArray();
-                    Temp.ParentEditor = this;
-                    Temp.Type = AutoPart.AutoType.Line;
-                    Parts.Add(Temp);
+                    PathCurve Part = Instantiate(LinePath,transform.position,Quaternion.identity).GetComponent<PathCurve>();
+                    Part.Waypoints = Points.ToArray();
+                    Part.ParentEditor = this;
+                    Part.Type = AutoPart.AutoType.Line;
+                    Parts.Add(Part);
                 }
                 else if (Type == 1)
                 {
-                    PathCreator Temp = Instantiate(CurvePath,transform.position,Quaternion.identity).GetComponent<PathCreator>();
-                    Temp.ParentEditor = this;
-                    Temp.TemPoints = AutoPoints;
+                    PathCreator Part = Instantiate(CurvePath,transform.position,Quaternion.identity).GetComponent<PathCreator>();
+                    Part.ParentEditor = this;
+                    Part.TemPoints = AutoPoints;
                     // Curves store their spacing in the tolerance line; lines read it but do not
                     // use it.
-                    Temp.Placer.spacing = Tolearance;
-                    Temp.Type = AutoPart.AutoType.Curve;
-                    Parts.Add(Temp);
+                    Part.Placer.spacing = Tolearance;
+                    Part.Type = AutoPart.AutoType.Curve;
+                    Parts.Add(Part);
                 }
                 
                 
@@ -713,18 +713,18 @@ public class AutoLayoutEditor : MonoBehaviour
                     
                 if (Type == 0)
                 {
-                    PathCurve Temp = Instantiate(LinePath,transform.position,Quaternion.identity).GetComponent<PathCurve>();
-                    Temp.Waypoints = Points.ToArray();
-                    Temp.ParentEditor = this;
-                    Parts.Add(Temp);
+                    PathCurve Part = Instantiate(LinePath,transform.position,Quaternion.identity).GetComponent<PathCurve>();
+                    Part.Waypoints = Points.ToArray();
+                    Part.ParentEditor = this;
+                    Parts.Add(Part);
                 }
                 else if (Type == 1)
                 {
-                    PathCreator Temp = Instantiate(CurvePath,transform.position,Quaternion.identity).GetComponent<PathCreator>();
-                    Temp.ParentEditor = this;
-                    Temp.TemPoints = AutoPoints;
-                    Temp.Placer.spacing = Tolearance;
-                    Parts.Add(Temp);
+                    PathCreator Part = Instantiate(CurvePath,transform.position,Quaternion.identity).GetComponent<PathCreator>();
+                    Part.ParentEditor = this;
+                    Part.TemPoints = AutoPoints;
+                    Part.Placer.spacing = Tolearance;
+                    Parts.Add(Part);
                 }
 
                 Block += (int) BlockLines;
@@ -826,9 +826,9 @@ public class AutoLayoutEditor : MonoBehaviour
         }
         else
         {
-            PathCreator Temp = Instantiate(CurvePath,transform.position,Quaternion.identity).GetComponent<PathCreator>();
-            Temp.ParentEditor = this;
-            Parts.Add(Temp);
+            PathCreator Part = Instantiate(CurvePath,transform.position,Quaternion.identity).GetComponent<PathCreator>();
+            Part.ParentEditor = this;
+            Parts.Add(Part);
         }
 
         UpdatePos();
@@ -850,9 +850,9 @@ public class AutoLayoutEditor : MonoBehaviour
         }
         else
         {
-            PathCurve Temp = Instantiate(LinePath,transform.position,Quaternion.identity).GetComponent<PathCurve>();
-            Temp.ParentEditor = this;
-            Parts.Add(Temp);
+            PathCurve Part = Instantiate(LinePath,transform.position,Quaternion.identity).GetComponent<PathCurve>();
+            Part.ParentEditor = this;
+            Parts.Add(Part);
         }
 
         UpdatePos();
